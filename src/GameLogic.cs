@@ -135,8 +135,6 @@ public class GameLogic : MonoSingleton<GameLogic>
         // Adds a new handler on every call, so each call adds one more handler to onEndReached.
         Player.Instance.spline.onEndReached += () =>
         {
-            // Generates the next map only when Track is 0.
-            if (Player.Instance.Track == 0)
             {
                 dcUtil.Log("spline.onEndReached");
                 MonoSingleton<StageManager>.Instance.Generate(1);

@@ -74,6 +74,7 @@ public class GameStateReady : GameState {
                             break;
                     }
 
+                    base.End();
                 });
 
         }

@@ -1,0 +1,6 @@
+public enum ChallengeState
+{
+    LOCKED = 0,
+    CURRENT,
+    CLEAR
+}

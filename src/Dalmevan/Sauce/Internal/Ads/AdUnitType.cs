@@ -1,0 +1,9 @@
+namespace Dalmevan.Sauce.Internal.Ads
+{
+    internal enum AdUnitType
+    {
+        Banner,
+        Interstitial,
+        RewardedVideo
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GoalLine : MonoBehaviour
+{
+    public void SetMaterial(Material mat)
+    {
+        MeshRenderer mr = GetComponent<MeshRenderer>();
+        if (mr != null)
+            mr.material = mat;
+    }
+}

@@ -1,0 +1,4 @@
+public enum SkinColorType
+{
+    NONE = 0
+}

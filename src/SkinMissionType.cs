@@ -1,0 +1,4 @@
+public enum SkinMissionType
+{
+    NONE = 0
+}

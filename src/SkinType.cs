@@ -1,0 +1,4 @@
+public enum SkinType
+{
+    NONE = 0
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// One entry of StageManager.stageModeList.
+/// </summary>
+[System.Serializable]
+public class StageInfo
+{
+}

@@ -1,0 +1,6 @@
+public enum VibrateLevel
+{
+    Light = 0,
+    Medium,
+    Heavy
+}
