@@ -119,8 +119,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Text to a parameter or field type: numbers, bools, strings, enum names, and objects by
-        /// their name in the scene.
+        /// Text to a parameter or field type: numbers, bools, strings, enum names, vectors as x,y,z,
+        /// and objects by their name in the scene.
         /// </summary>
         public static object Convert(string text, Type type)
         {
@@ -130,6 +130,11 @@ namespace Host
                 return text;
             if (type.IsEnum)
                 return Enum.Parse(type, text, true);
+            if (type == typeof(Vector3))
+            {
+                float[] xyz = text.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                return new Vector3(xyz[0], xyz[1], xyz[2]);
+            }
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))
             {
                 GameObject go = Engine.Objects.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => g.name == text);
@@ -202,8 +207,8 @@ namespace Host
         }
 
         /// <summary>
-        /// One line per active UI object: screens in brackets, labels with their text, and plain
-        /// panels and icons by name.
+        /// One line per active UI object: screens in brackets, labels with their text, images with
+        /// their sprite, and plain panels and icons by name.
         /// </summary>
         static void PrintTree(Transform t, int depth)
         {
@@ -213,6 +218,8 @@ namespace Host
                 Engine.Print(string.Format("{0}[{1}]{2}", pad, t.name, text != null && text.text != "" ? " \"" + text.text + "\"" : ""));
             else if (text != null && text.text != "")
                 Engine.Print(string.Format("{0}{1}: \"{2}\"", pad, t.name, text.text));
+            else if (t.GetComponent<Image>() != null && t.GetComponent<Image>().sprite != null)
+                Engine.Print(string.Format("{0}{1}: [{2}]", pad, t.name, t.GetComponent<Image>().sprite.name));
             else if (t.gameObject.GetComponents(typeof(Component)).Length == 1 && t.childCount == 0)
                 Engine.Print(pad + t.name);
             foreach (Transform child in t)

@@ -152,6 +152,7 @@ namespace Host
             foreach (var manager in new MonoBehaviour[] { Add<ClassicManager>("ClassicManager"), Add<SpeedManager>("SpeedManager"),
                 Add<WordManager>("WordManager"), Add<TwoTrackManager>("TwoTrackManager") })
                 manager.GetType().GetField("maps").SetValue(manager, Segments(manager.name, 3));
+            Object.FindObjectOfType<SpeedManager>().speed = 30f;
             RaceManager race = Add<RaceManager>("RaceManager");
             race.maps = Segments("Race", 4);
             race.aiPrefab = Engine.MakeAsset(BuildRacer<AI>("AI"));
@@ -206,10 +207,11 @@ namespace Host
             ui.ready.notice = notice;
             Placeholders.Fill(ui.ready);
             ui.end = Screen<UIEnd>("end", t);
-            ui.end.panelRevive.SetActive(true);
+            Revive(ui.end.panelRevive, ui.end.textCurrentReviveLife, ui.end.buyReviveLife, ui.end.reviveByLife);
             ui.challengeFail = Screen<UIChallengeFail>("challengeFail", t);
             ui.challengeFail.textFail.text = "FAILED";
-            ui.challengeFail.panelRevive.SetActive(true);
+            Revive(ui.challengeFail.panelRevive, ui.challengeFail.textCurrentReviveLife, ui.challengeFail.buyReviveLife,
+                ui.challengeFail.reviveByLife, ui.challengeFail.reviveTimer, ui.challengeFail.btnRevive, ui.challengeFail.reviveCoin);
             foreach (Text label in new[] { ui.challengeFail.textRaceRank, ui.challengeFail.textRaceRankTh, ui.challengeFail.textRaceSubject })
                 label.gameObject.SetActive(false);
             ui.noticePopup = Screen<MsgBox>("noticePopup", t);
@@ -237,6 +239,16 @@ namespace Host
                 Placeholders.Child<Image>(slot.gameObject, "Image");
             for (int i = 0; i < daily.day.Length; i++)
                 daily.day[i].text = string.Format("DAY {0}", i + 1);
+        }
+
+        /// <summary>
+        /// The revive offer's parts go inside its panel, which starts shown.
+        /// </summary>
+        static void Revive(GameObject panel, params Object[] parts)
+        {
+            panel.SetActive(true);
+            foreach (Object part in parts)
+                (part as GameObject ?? ((Component)part).gameObject).transform.SetParent(panel.transform, false);
         }
 
         static UIInGame BuildInGame(Transform t, Canvas canvas)

@@ -28,6 +28,14 @@ public class ClassicManager : ChallengeManager<ClassicManager>
         return (int)MonoSingleton<GameInfo>.Instance.Score >= curInfo.value;
     }
 
+    /// <summary>
+    /// One jump platform on each segment: the track has two segments for every point to reach.
+    /// </summary>
+    protected override void BuildTrack()
+    {
+        MonoSingleton<StageManager>.Instance.GenerateChallengeMapImmediately(maps, curInfo.value * 2);
+    }
+
     public override void SetSpeed()
     {
         Player.Instance.SetNormalSpeed();

@@ -280,6 +280,7 @@ public class GameInfo : MonoSingleton<GameInfo>
     public static void LogEvent(string name)
     {
         dcUtil.Log(name);
+        GameAnalytics.NewDesignEvent(name);
     }
     
     public static void LogEventGetPoint(int point)

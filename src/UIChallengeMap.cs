@@ -213,7 +213,7 @@ public class UIChallengeMap : MonoBehaviour
                 if( UIChallenge.prevStageId > 0)
                 {
                     UIChallengeMapButton bt = GetPrevStageButton();
-                    MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap( bt.mode, bt.stageNumber, bt.stageNumber);
+                    MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap( bt.mode, bt.stageNumber, bt.buttonNumber);
                     UIChallenge.prevStageId = 0;
                 }
              });

@@ -23,31 +23,60 @@ public static class Launch
 
     public static string Run(string commands, params string[] args)
     {
-        return Run(commands, false, args);
+        return Run(commands, false, new string[0], args);
     }
 
     /// <summary>
-    /// approvePurchases: the test itself tells the store stand-in to approve, before the launch.
+    /// Commands are separated by "; ". approvePurchases: the test itself tells the store stand-in
+    /// to approve, before the launch. Each probe "Object/Component.member" reads a value of the
+    /// first active object of that name once the commands have run, printed as "[probe] ... = v".
     /// </summary>
-    public static string Run(string commands, bool approvePurchases, params string[] args)
+    public static string Run(string commands, bool approvePurchases, string[] probes, params string[] args)
     {
         Context context = new Context();
+        Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
         if (approvePurchases)
-            context.LoadFromAssemblyName(new AssemblyName("Stubs")).GetType("Store.Billing").GetMethod("ApprovePurchases").Invoke(null, null);
-        Type program = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.Program");
+            stubs.GetType("Store.Billing").GetMethod("ApprovePurchases").Invoke(null, null);
+        Assembly host = context.LoadFromAssemblyName(new AssemblyName("Host"));
         StringWriter output = new StringWriter();
-        program.GetMethod("Run").Invoke(null, new object[] { args, new StringReader(commands.Replace("; ", "\n")), output });
+        host.GetType("Host.Program").GetMethod("Run").Invoke(null, new object[] { args, new StringReader(commands.Replace("; ", "\n")), output });
+        foreach (string probe in probes)
+            output.WriteLine("[probe] {0} = {1}", probe, Probe(stubs, context.LoadFromAssemblyName(new AssemblyName("Game")), probe));
         context.Unload();
         return output.ToString();
     }
 
-    /// <summary>
-    /// The output after the last line that starts with marker.
-    /// </summary>
-    public static string After(this string output, string marker)
+    static object Probe(Assembly stubs, Assembly game, string probe)
     {
-        int at = output.LastIndexOf("\n" + marker, StringComparison.Ordinal);
-        return at < 0 ? "" : output.Substring(at + 1);
+        string[] parts = probe.Split('/', '.');
+        var objects = (System.Collections.IEnumerable)stubs.GetType("UnityEngine.Engine").GetProperty("Objects").GetValue(null);
+        object go = objects.Cast<object>().OrderBy(g => (bool)g.GetType().GetProperty("activeInHierarchy").GetValue(g) ? 0 : 1)
+            .FirstOrDefault(g => (string)g.GetType().GetProperty("name").GetValue(g) == parts[0]);
+        if (go == null)
+            return "(none)";
+        Type type = stubs.GetTypes().Concat(game.GetTypes()).First(t => t.Name == parts[1]);
+        object target = parts[1] == "GameObject" ? go : go.GetType().GetMethod("GetComponent", new[] { typeof(Type) }).Invoke(go, new object[] { type });
+        object value = (object)type.GetField(parts[2])?.GetValue(target) ?? type.GetProperty(parts[2])?.GetValue(target);
+        return value ?? "null";
+    }
+
+    /// <summary>
+    /// A new, empty prefs file, or one holding the given "key=int" values.
+    /// </summary>
+    public static string Prefs(params string[] values)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        File.WriteAllLines(path, values.Select(v => v.Replace("=", "\ti\t")));
+        return path;
+    }
+
+    /// <summary>
+    /// What the index-th `screen` printed (negative counts from the end).
+    /// </summary>
+    public static string Screen(this string output, int index = -1)
+    {
+        string[] blocks = output.Split("> screen\n").Skip(1).Select(b => b.IndexOf("\n> ") < 0 ? b : b.Substring(0, b.IndexOf("\n> "))).ToArray();
+        return blocks[index < 0 ? blocks.Length + index : index];
     }
 
     public static string Status(this string output)

@@ -8,10 +8,23 @@ public class LaunchTests
         string output = Launch.Run("screen");
 
         Assert.Contains("StageManager::LoadMaps", output);
+        Assert.Contains("[scene] Main loaded at 0.1", output);
         Assert.Contains("[ad] banner-unit shown", output);
-        string screen = output.After("> screen");
-        Assert.Contains("[ready]", screen);
-        Assert.Contains("[status] scene=Main state=READY mode=ENDLESS", screen);
+        Assert.Contains("GameController::Start", output);
+        Assert.DoesNotContain("PLAYDAYS", output);
+        Assert.Contains("[ready]", output.Screen());
+        Assert.Contains("[status] scene=Main state=READY mode=ENDLESS", output.Screen());
         Assert.DoesNotContain("[exception]", output);
+    }
+
+    [Fact]
+    public void TheNewLoadingScreenCohortWaitsFourSecondsAndDevModeUiSkipsTheMaps()
+    {
+        Assert.Contains("[scene] Main loaded at 4.0", Launch.Run("", "--cohort", "ADD_NEW_LOADING_SCREEN"));
+
+        string ui = Launch.Run("screen", "--devmode", "UI");
+        Assert.DoesNotContain("StageManager::LoadMaps", ui);
+        Assert.DoesNotContain("GameController::Start", ui);
+        Assert.Contains("[ready]", ui.Screen());
     }
 }

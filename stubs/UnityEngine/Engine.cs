@@ -249,6 +249,7 @@ namespace UnityEngine
             foreach (GameObject g in Live().Where(g => g.transform.parent == null && !g.keepOnLoad).ToList())
                 Destroy(g, 0);
             ActiveScene = name;
+            Print(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[scene] {0} loaded at {1:0.00} s", name, Time.realtimeSinceStartup));
             int before = objects.Count;
             loading++;
             try
