@@ -93,7 +93,7 @@ namespace Host
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .Where(m => m.Name == name && (m.IsPublic || m.IsDefined(typeof(ContextMenu))))
                 .Where(m => m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
-                .OrderBy(m => Fits(m, args) ? 0 : 1).FirstOrDefault();
+                .OrderBy(m => Fits(m, args) ? 0 : 1).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string))).FirstOrDefault();
             if (method == null)
                 throw new ArgumentException(string.Format("no method {0} taking {1} argument(s)", what, args.Length));
             ParameterInfo[] ps = method.GetParameters();

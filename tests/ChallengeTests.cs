@@ -1,0 +1,250 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Jobs 11 to 18: the challenge map, starting a stage, and each challenge mode played to a clear
+/// and to a failure.
+/// </summary>
+public class ChallengeTests
+{
+    const string Tap = "call UIChallengeReady.OnTapToStart; ";
+    const string Touch3 = "touch Red; wait 0.6; touch Red; wait 0.6; touch Red; ";
+
+    /// <summary>
+    /// A new prefs file on which the tutorial was already seen, plus the given values.
+    /// </summary>
+    static string[] Played(params string[] values)
+    {
+        return new[] { "--prefs", Launch.Prefs(new[] { "SHOW_TUTORIAL=1" }.Concat(values).ToArray()) };
+    }
+
+    static string Stage(string mode, int id, int button)
+    {
+        return string.Format("call UIPopupChallengeStart.ShowChallengeMap {0} {1} {2}; call UIPopupChallengeStart.OnYes; ", mode, id, button);
+    }
+
+    [Fact]
+    public void TheMapShowsCountsStatesAndCloudsThenSlidesOut()
+    {
+        string output = Launch.Run("call UIChallengeMap.Show; wait 0.5; screen; call UIChallengeMap.OnExit; wait 0.5; screen", false,
+            new[] { "stage1/UIChallengeMapButton.state", "stage2/UIChallengeMapButton.state", "blockTouch/GameObject.activeSelf" }, Played());
+
+        Assert.Contains("curCount: \"0\"", output.Screen(0));
+        Assert.Contains("maxCount: \"10\"", output.Screen(0));
+        Assert.Contains("clouds0", output.Screen(0));
+        Assert.DoesNotContain("[challengeMap]", output.Screen(1));
+        Assert.Contains("[probe] stage1/UIChallengeMapButton.state = CURRENT", output);
+        Assert.Contains("[probe] stage2/UIChallengeMapButton.state = LOCKED", output);
+        Assert.Contains("[probe] blockTouch/GameObject.activeSelf = False", output);
+    }
+
+    [Fact]
+    public void AClearPlaysItsEffectThenOpensTheNextStageAndResetAsksFirst()
+    {
+        string play = "call GameLogic.LoadCurrentMission; call GameLogic.StartCurrentMission; " + Tap + Touch3 + "wait 3; screen; wait 4; ";
+        string cleared = Launch.Run(play + "screen", false,
+            new[] { "stage2/UIChallengeMapButton.state", "clearFx(Clone)/GameObject.activeSelf" }, Played());
+        string reset = Launch.Run(play + "call UIChallengeMap.OnResetChallenge; screen; call MsgBox.OnYes; wait 0.5", false,
+            new[] { "stage2/UIChallengeMapButton.state" }, Played());
+
+        Assert.Contains("[challengeMap]", cleared.Screen(0));
+        Assert.Contains("[blockTouch]", cleared.Screen(0));
+        Assert.Contains("[sound] winning2", cleared);
+        Assert.Contains("curCount: \"1\"", cleared.Screen(1));
+        Assert.DoesNotContain("[blockTouch]", cleared.Screen(1));
+        Assert.Contains("[probe] stage2/UIChallengeMapButton.state = CURRENT", cleared);
+        Assert.Contains("[probe] clearFx(Clone)/GameObject.activeSelf = True", cleared);
+        Assert.Contains("textMsg: \"Do you want to reset progresseion?\"", reset.Screen());
+        Assert.Contains("[probe] stage2/UIChallengeMapButton.state = LOCKED", reset);
+    }
+
+    [Fact]
+    public void TheMapsRaceButtonStartsARaceAtOnce()
+    {
+        string output = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnRace; wait 1; screen", Played());
+
+        Assert.Contains("RACE_001_BEGIN", output);
+        Assert.Contains("state=PLAYING mode=RACE", output.Status());
+        Assert.DoesNotContain("[challengeMap]", output.Screen());
+    }
+
+    [Fact]
+    public void BothStartPopupsAndTheReadyScreenLeadIntoTheStage()
+    {
+        string list = Launch.Run("call UIPopupChallengeStart.Show CLASSIC 2 2; screen; call UIPopupChallengeStart.OnYes; screen; " + Tap + "wait 0.5; screen", Played());
+        string word = Launch.Run("call UIPopupChallengeStart.ShowChallengeMap WORD 1 3; screen", Played());
+
+        Assert.Contains("title: \"STAGE 2\"", list.Screen(0));
+        Assert.Contains("msg: \"Get 4 points in 30 seconds\"", list.Screen(0));
+        Assert.Contains("[challengeReady]", list.Screen(1));
+        Assert.Contains("textDesc: \"Get 4 points in 30 seconds\"", list.Screen(1));
+        Assert.DoesNotContain("[ready]", list.Screen(1));
+        Assert.Contains("challengeTargetPoint: \"/4\"", list.Screen(2));
+        Assert.Contains("state=PLAYING mode=CLASSIC", list.Screen(2));
+        Assert.Contains("wordSubTitle: \"RED\"", word.Screen());
+        Assert.Contains("stepBtn", word.Screen());
+    }
+
+    [Fact]
+    public void TheTryChallengesPopupSuggestsOnlyAModeWithANewStage()
+    {
+        string fresh = Launch.Run("call UIPopupTryChallenges.ShowPopup; screen; call UIPopupTryChallenges.OnYes; screen", Played());
+        string seen = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnExit; wait 0.5; call UIPopupTryChallenges.ShowPopup; screen", Played());
+
+        Assert.Contains("textMsg: \"Try Classic mode!\"", fresh.Screen(0));
+        Assert.Contains("textMode: \"CLASSIC\"", fresh.Screen(1));
+        Assert.DoesNotContain("[popupTryChallenges]", seen.Screen());
+    }
+
+    [Fact]
+    public void AClearedClassicStageCountsTowardsTheRoadUnlocks()
+    {
+        string output = Launch.Run("call RoadManager.GetUnlockedCount; " + Stage("CLASSIC", 1, 1) + Tap + Touch3 + "wait 3; call RoadManager.GetUnlockedCount", Played());
+
+        Assert.Contains("CLEARCLASSIC=1", output);
+        Assert.Contains("[GameAnalytics] progression Complete CHALLENGE_1", output);
+        Assert.Contains("=> 1\n", output);
+        Assert.Contains("=> 2\n", output);
+    }
+
+    [Fact]
+    public void AFailedClassicStageShowsTheFailScreenWithItsReviveAndComesBackToItsPopup()
+    {
+        string output = Launch.Run(Stage("CLASSIC", 2, 4) + Tap + "call GameLogic.Dead true; wait 2.5; screen; call GameStateEnd.OnRevive; screen; " +
+            "call GameLogic.Dead true; wait 1.5; screen; call GameLogic.OnTapToContinue; wait 1.5; screen", Played());
+
+        Assert.Contains("CLASSIC_002_FAIL", output);
+        Assert.Contains("[challengeFail]", output.Screen(0));
+        Assert.Contains("textTime", output.Screen(0));
+        Assert.Contains("CLASSIC_002_REVIVE", output);
+        Assert.Contains("state=PLAYING mode=CLASSIC", output.Screen(1));
+        Assert.DoesNotContain("textTime", output.Screen(2));
+        Assert.Contains("title: \"STAGE 4\"", output.Screen(3));
+        Assert.Contains("msg: \"Get 4 points in 30 seconds\"", output.Screen(3));
+    }
+
+    [Fact]
+    public void RunningOutOfTimeFailsTheStage()
+    {
+        string output = Launch.Run(Stage("CLASSIC", 4, 11) + Tap + "wait 19.5; screen; wait 2; screen", Played());
+
+        Assert.Contains("challengeSec: \"1\"", output.Screen(0));
+        Assert.Contains("state=PLAYING", output.Screen(0));
+        Assert.Contains("[sound] death", output);
+        Assert.Contains("CLASSIC_004_FAIL", output);
+    }
+
+    [Fact]
+    public void ASpeedStageCountsGoalLinesToItsFinalLineInTime()
+    {
+        string output = Launch.Run(Stage("SPEED", 1, 2) + Tap + "wait 0.5; screen; wait 2.5; screen; wait 2; call GameInfo.GetAchieveGameStat 7", false,
+            new[] { "GoalLine4(Clone)/Transform.parent", "GoalLine3(Clone)/Transform.parent" }, Played());
+
+        Assert.Contains("speedTargetPoint: \"/2\"", output.Screen(0));
+        Assert.Contains("speedSec: \"20\"", output.Screen(0));
+        Assert.Contains("speedPoint: \"1\"", output.Screen(1));
+        Assert.Contains("CLEARSPEED=1", output);
+        Assert.Contains("=> 1", output);
+        Assert.Contains("[probe] GoalLine4(Clone)/Transform.parent = SpeedManager_3(Clone)", output);
+        Assert.Contains("[probe] GoalLine3(Clone)/Transform.parent = SpeedManager_2(Clone)", output);
+    }
+
+    [Fact]
+    public void ARaceIsRankedByProgressAndItsClearOpensTheNextRace()
+    {
+        string cleared = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 1; screen; touch Red AI1; wait 9; screen; " +
+            "call GameLogic.OnTapToContinue; wait 1; screen; call GameInfo.get_RaceLevel; call GameInfo.get_RacePlayCount", Played());
+        string failed = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 1; call GameLogic.Dead true; wait 1.5; screen", Played());
+
+        Assert.Contains("racePoint: \"2\"", cleared.Screen(0));
+        Assert.Contains("raceTargetRank: \"3rd\"", cleared.Screen(0));
+        Assert.Contains("RACE_001_COMPLETE", cleared);
+        Assert.Contains("TAP TO START", cleared.Screen(1));
+        Assert.Contains("textDesc: \"Finish 2nd or better\"", cleared.Screen(2));
+        Assert.Contains("RACE_002_BEGIN", cleared);
+        Assert.Contains("get_RaceLevel\n=> 2\n> call GameInfo.get_RacePlayCount\n=> 1", cleared);
+        Assert.Contains("JumpBox.OnTriggerEnter\n> wait 9", cleared);
+        Assert.Contains("textRaceRank: \"2\"", failed.Screen());
+        Assert.Contains("textRaceRankTh: \"2nd\"", failed.Screen());
+        Assert.Contains("textRaceSubject: \"Finish 3rd or better!\"", failed.Screen());
+        Assert.Contains("RACE_001_FAIL", failed);
+    }
+
+    [Fact]
+    public void TheNewRacePanelMarksTheRankAndTheAiProgress()
+    {
+        string output = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 3; screen", false,
+            new[] { "raceNumber2/GameObject.activeSelf", "raceNumber1/GameObject.activeSelf", "raceNewAIProgress3/Canvas.sortingOrder" },
+            Played().Concat(new[] { "--cohort", "CHANGE_UI_SKIN" }).ToArray());
+
+        Assert.Contains("panelRaceModeNew", output.Screen());
+        Assert.Contains("[probe] raceNumber2/GameObject.activeSelf = True", output);
+        Assert.Contains("[probe] raceNumber1/GameObject.activeSelf = False", output);
+        Assert.Contains("[probe] raceNewAIProgress3/Canvas.sortingOrder = 103", output);
+    }
+
+    [Fact]
+    public void OrdinalsFollowEnglish()
+    {
+        ChallengeInfo info = new ChallengeInfo(GameMode.RACE, 1, 3, 0);
+
+        Assert.Equal("1st 2nd 3rd 4th 11th 12th 13th 21st 22nd 101st", string.Join(" ", new[] { 1, 2, 3, 4, 11, 12, 13, 21, 22, 101 }.Select(info.GetThString)));
+        Assert.Equal("3rd", info.GetTargetRankString());
+    }
+
+    [Fact]
+    public void AWordStageFliesEachLetterIntoTheWordBar()
+    {
+        string output = Launch.Run(Stage("WORD", 1, 3) + "screen; " + Tap + "wait 0.5; screen; wait 4; screen; wait 2; screen; wait 2; screen; wait 3", Played());
+
+        Assert.Contains("textSubTitle: \"RED\"", output.Screen(0));
+        Assert.Contains("wordText: \"RED\"", output.Screen(1));
+        Assert.Contains("textPoint: \"R\"", output.Screen(2));
+        Assert.Contains("textPoint: \"E\"", output.Screen(3));
+        Assert.Contains("textPoint: \"D\"", output.Screen(4));
+        Assert.Contains("WORD_001_COMPLETE", output);
+    }
+
+    [Fact]
+    public void ATwoTrackStageIsNarrowAndEndsAtTheFinalLineOnItsLastSegment()
+    {
+        string built = Launch.Run(Stage("TWOTRACK", 1, 5) + "call GameLogic.GetRoadWidth", false, new[] { "GoalLine4(Clone)/Transform.parent" }, Played());
+        string played = Launch.Run(Stage("TWOTRACK", 1, 5) + Tap + "wait 9; screen; wait 3", Played());
+
+        Assert.Contains("=> 1.1", built);
+        Assert.Contains("TwoTrackManager_3(Clone)\nTWOTRACK_001_BEGIN", built);
+        Assert.Contains("[probe] GoalLine4(Clone)/Transform.parent = TwoTrackManager_1(Clone)", built);
+        Assert.Contains("state=PLAYING", played.Screen());
+        Assert.Contains("TWOTRACK_001_COMPLETE", played);
+    }
+
+    [Fact]
+    public void StageModeClearsALevelThenFailsTheNextWithAFlyingStar()
+    {
+        string output = Launch.Run("call StageModeManager.StartStage; wait 0.5; screen; touch Red; wait 12; call StageModeManager.StartStage; wait 0.5; screen; " +
+            "call StageModeManager.OnTapToStart; wait 1; touch Red; wait 0.6; touch Red; call GameLogic.Dead true; wait 3; screen; call GameStateEnd.OnGoMain; wait 1; screen",
+            Played());
+
+        Assert.Contains("textStageModeFrom: \"1\"", output.Screen(0));
+        Assert.Contains("STAGEMODE_001_COMPLETE", output);
+        Assert.Contains("textStageModeFrom: \"2\"", output.Screen(1));
+        Assert.Contains("TAP TO START", output.Screen(1));
+        Assert.Contains("textStageModeLevel: \"Level 2\"", output.Screen(2));
+        Assert.Contains("textStageModeScore: \"2\"", output.Screen(2));
+        Assert.Contains("textStageModeBest: \"BEST : 2\"", output.Screen(2));
+        Assert.Contains("textStar: \"2\"", output.Screen(2));
+        Assert.Contains("textStar: \"2\"", output.Screen(3));
+        Assert.Contains("textBest: \"BEST 2\"", output.Screen(3));
+    }
+
+    [Fact]
+    public void AClearOpensANewStageOfTheNextModeUntilTheMapShowsIt()
+    {
+        string output = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnExit; call SpeedManager.HasNewStage; " + Stage("CLASSIC", 1, 1) + Tap + Touch3 +
+            "wait 0.2; call SpeedManager.HasNewStage; call ClassicManager.HasNewStage; wait 3; call SpeedManager.HasNewStage", Played());
+
+        Assert.Contains("=> False\n", output.Split("> touch")[0]);
+        Assert.Contains("> call SpeedManager.HasNewStage\n=> True\n> call ClassicManager.HasNewStage\n=> False", output);
+        Assert.EndsWith("=> False\n", output);
+    }
+}
