@@ -69,12 +69,12 @@ namespace Host
         }
 
         /// <summary>
-        /// The component a button's OnClick would name: an active one first, then an inactive one,
-        /// then the type's singleton.
+        /// The component a button's OnClick would name: one that `add` made first, then an active
+        /// one, then an inactive one, then the type's singleton.
         /// </summary>
         static object FindTarget(Type type)
         {
-            IEnumerable<Component> all = Engine.Objects.SelectMany(g => g.GetComponents(type));
+            IEnumerable<Component> all = added.Concat(Engine.Objects).Where(g => g != null).SelectMany(g => g.GetComponents(type));
             Component target = all.FirstOrDefault(c => c.GetType() == type && c.gameObject.activeInHierarchy)
                 ?? all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
             if (target != null)
@@ -167,7 +167,7 @@ namespace Host
         /// </summary>
         static void Add(string[] args)
         {
-            GameObject go = new GameObject(args[0], true);
+            GameObject go = new GameObject(args[0]);
             go.SetActive(false);
             foreach (string typeName in args.Where(a => !a.Contains('=')))
             {
@@ -232,6 +232,9 @@ namespace Host
             StringBuilder line = new StringBuilder(new string(' ', depth * 2));
             line.AppendFormat("[added] {0}{1} pos={2} rot={3} scale={4}", t.name, t.gameObject.activeSelf ? "" : " (inactive)",
                 t.position, t.eulerAngles, t.localScale);
+            Text text = t.GetComponent<Text>();
+            if (text != null && text.text != "")
+                line.AppendFormat(" text=\"{0}\"", text.text);
             MeshFilter filter = t.GetComponent<MeshFilter>();
             if (filter != null && filter.sharedMesh != null)
                 line.Append(" mesh=" + filter.sharedMesh);

@@ -164,7 +164,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format("{0} ({1} vertices, {2} sub-meshes)", name, vertices.Length, subMeshCount);
+            return string.Format("Mesh ({0} vertices, {1} sub-meshes)", vertices.Length, subMeshCount);
         }
     }
 
