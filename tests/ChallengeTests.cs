@@ -208,12 +208,14 @@ public class ChallengeTests
     [Fact]
     public void ATwoTrackStageIsNarrowAndEndsAtTheFinalLineOnItsLastSegment()
     {
-        string built = Launch.Run(Stage("TWOTRACK", 1, 5) + "call GameLogic.GetRoadWidth", false, new[] { "GoalLine4(Clone)/Transform.parent" }, Played());
+        string built = Launch.Run(Stage("TWOTRACK", 1, 5) + "call GameLogic.GetRoadWidth", false,
+            new[] { "GoalLine4(Clone)/Transform.parent", "TwoTrackManager_3(Clone)/Transform.position" }, Played());
         string played = Launch.Run(Stage("TWOTRACK", 1, 5) + Tap + "wait 9; screen; wait 3", Played());
 
         Assert.Contains("=> 1.1", built);
         Assert.Contains("TwoTrackManager_3(Clone)\nTWOTRACK_001_BEGIN", built);
         Assert.Contains("[probe] GoalLine4(Clone)/Transform.parent = TwoTrackManager_1(Clone)", built);
+        Assert.Contains("[probe] TwoTrackManager_3(Clone)/Transform.position = (0, 0, 120)", built);
         Assert.Contains("state=PLAYING", played.Screen());
         Assert.Contains("TWOTRACK_001_COMPLETE", played);
     }

@@ -91,7 +91,9 @@ public class EndlessTests
     [Fact]
     public void DeathShowsTheResultAndTheBestScoreOutlivesTheReload()
     {
-        string output = Launch.Run(Start + "touch Red; wait 2.5; call GameLogic.Dead true; wait 1.5; screen; call GameStateEnd.OnGoMain; wait 1; screen");
+        string prefs = Launch.Prefs("AverageScoreIndex=1", "AverageScore1=5");
+        string output = Launch.Run(Start + "touch Red; wait 2.5; call GameLogic.Dead true; wait 1.5; screen; call GameStateEnd.OnGoMain; wait 1; screen", "--prefs", prefs);
+        string saved = System.IO.File.ReadAllText(prefs);
 
         string end = output.Screen(0);
         Assert.Contains("[end]", end);
@@ -104,6 +106,10 @@ public class EndlessTests
         Assert.Contains("[GameAnalytics] design POINT_00000_00020", output);
         Assert.Contains("textBest: \"BEST 1\"", output.Screen(1));
         Assert.Contains("textStar: \"1\"", output.Screen(1));
+        Assert.Contains("AverageScore2\ti\t1", saved);
+        Assert.Contains("AverageScoreIndex\ti\t2", saved);
+        Assert.Contains("PreviousScore\ti\t1", saved);
+        Assert.Contains("BestScore\ti\t1", saved);
     }
 
     [Fact]
