@@ -17,8 +17,10 @@ namespace Host
 
         public static void Run(string line)
         {
+            // Text after # is a comment.
+            line = line.Split('#')[0];
             string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#"))
+            if (words.Length == 0)
                 return;
             Engine.Print("> " + line.Trim());
             string[] args = words.Skip(1).ToArray();
