@@ -5,7 +5,8 @@ public class LaunchTests
     [Fact]
     public void BootLoadsTheMapsThenMainShowsTheReadyScreen()
     {
-        string output = Launch.Run("screen");
+        string prefs = Launch.Prefs();
+        string output = Launch.Run("screen", "--prefs", prefs);
 
         Assert.Contains("StageManager::LoadMaps", output);
         Assert.Contains("[scene] Main loaded at 0.1", output);
@@ -15,6 +16,7 @@ public class LaunchTests
         Assert.Contains("[ready]", output.Screen());
         Assert.Contains("[status] scene=Main state=READY mode=ENDLESS", output.Screen());
         Assert.DoesNotContain("[exception]", output);
+        Assert.Contains("ShowGuideArrow\ti\t1", System.IO.File.ReadAllText(prefs));
     }
 
     [Fact]
