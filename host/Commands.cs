@@ -27,7 +27,7 @@ namespace Host
             switch (words[0])
             {
                 case "wait":
-                    Wait(float.Parse(args[0], CultureInfo.InvariantCulture));
+                    Engine.Guard(() => Wait(float.Parse(args[0], CultureInfo.InvariantCulture)));
                     break;
                 case "call":
                     Engine.Guard(() => Call(args[0], args.Skip(1).ToArray()));

@@ -111,7 +111,7 @@ public class ChallengeTests
     public void AFailedClassicStageShowsTheFailScreenWithItsReviveAndComesBackToItsPopup()
     {
         string output = Launch.Run(Stage("CLASSIC", 2, 4) + Tap + "call GameLogic.Dead true; wait 2.5; screen; call GameStateEnd.OnRevive; screen; " +
-            "call GameLogic.Dead true; wait 1.5; screen; call GameLogic.OnTapToContinue; wait 1.5; screen", Played());
+            "call GameLogic.Dead true; wait 1.5; call UIChallengeFail.UpdateCoin; screen; call GameLogic.OnTapToContinue; wait 1.5; screen", Played("Coin=7"));
 
         Assert.Contains("CLASSIC_002_FAIL", output);
         Assert.Contains("[challengeFail]", output.Screen(0));
@@ -119,6 +119,7 @@ public class ChallengeTests
         Assert.Contains("CLASSIC_002_REVIVE", output);
         Assert.Contains("state=PLAYING mode=CLASSIC", output.Screen(1));
         Assert.DoesNotContain("textTime", output.Screen(2));
+        Assert.Contains("textCoin: \"7\"", output.Screen(2));
         Assert.Contains("title: \"STAGE 4\"", output.Screen(3));
         Assert.Contains("msg: \"Get 4 points in 30 seconds\"", output.Screen(3));
     }
