@@ -149,10 +149,12 @@ namespace Host
             Player player = BuildRacer<Player>("Player");
             player.tail.SetActive(false);
 
-            foreach (var manager in new MonoBehaviour[] { Add<ClassicManager>("ClassicManager"), Add<SpeedManager>("SpeedManager"),
-                Add<WordManager>("WordManager"), Add<TwoTrackManager>("TwoTrackManager") })
-                manager.GetType().GetField("maps").SetValue(manager, Segments(manager.name, 3));
-            Object.FindObjectOfType<SpeedManager>().speed = 30f;
+            Add<ClassicManager>("ClassicManager").maps = Segments("ClassicManager", 3);
+            SpeedManager speed = Add<SpeedManager>("SpeedManager");
+            speed.maps = Segments("SpeedManager", 3);
+            speed.speed = 30f;
+            Add<WordManager>("WordManager").maps = Segments("WordManager", 3);
+            Add<TwoTrackManager>("TwoTrackManager").maps = Segments("TwoTrackManager", 3);
             RaceManager race = Add<RaceManager>("RaceManager");
             race.maps = Segments("Race", 4);
             race.aiPrefab = Engine.MakeAsset(BuildRacer<AI>("AI"));

@@ -192,9 +192,6 @@ public abstract class ChallengeManager<T> : MonoSingleton<T> where T : MonoBehav
     /// </summary>
     protected virtual void Clear()
     {
-        bComplete = true;
-        Player.Instance.spline.follow = false;
-
         PlayerPrefs.SetInt(string.Format("{0}_CLEAR", Mode), Math.Max(GetClearCount(), curStageId));
         UIChallengeMapButton current = MonoSingleton<UI>.Instance.challengeMap.GetCurrentStageButton();
         if (current != null && current.mode == Mode && current.stageNumber == curStageId)
@@ -206,14 +203,21 @@ public abstract class ChallengeManager<T> : MonoSingleton<T> where T : MonoBehav
             MonoSingleton<GameInfo>.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
         else if (Mode == GameMode.SPEED)
             MonoSingleton<GameInfo>.Instance.IncreaseGameStat(GameInfo.STAT_CLEARSPEED);
-        GameInfo.LogEventChallengeComplete(Mode.ToString(), curStageId);
 
-        Celebrate();
+        Complete();
         DOTween.Sequence().AppendInterval(1.5f).AppendCallback(OnGoMain);
     }
 
-    protected void Celebrate()
+    /// <summary>
+    /// The stage is over: the ball stops, the complete event is logged and the praise and winning
+    /// sound play.
+    /// </summary>
+    protected void Complete()
     {
+        bComplete = true;
+        Player.Instance.spline.follow = false;
+        GameInfo.LogEventChallengeComplete(Mode.ToString(), curStageId);
+
         MonoSingleton<UI>.Instance.ingame.ShowChallengeGreat(Player.Instance.transform.position);
         MonoSingleton<SoundFx>.Instance.PlayChallengeWinning1();
     }

@@ -162,15 +162,11 @@ public class RaceManager : ChallengeManager<RaceManager>
     /// </summary>
     protected override void Clear()
     {
-        bComplete = true;
-        Player.Instance.spline.follow = false;
-
         PlayerPrefs.SetInt(string.Format("{0}_CLEAR", Mode), Math.Max(GetClearCount(), curStageId));
         if (curStageId == MonoSingleton<GameInfo>.Instance.RaceLevel)
             MonoSingleton<GameInfo>.Instance.RaceLevel = curStageId + 1;
-        GameInfo.LogEventChallengeComplete(Mode.ToString(), curStageId);
 
-        Celebrate();
+        Complete();
         MonoSingleton<UI>.Instance.ingame.panelTapToStart.SetActive(true);
     }
 

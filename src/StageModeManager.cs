@@ -85,14 +85,10 @@ public class StageModeManager : ChallengeManager<StageModeManager>
 
     protected override void Clear()
     {
-        bComplete = true;
-        Player.Instance.spline.follow = false;
-
         LastStageId = curStageId + 1;
         bClearLastGame = true;
-        GameInfo.LogEventChallengeComplete(Mode.ToString(), curStageId);
 
-        Celebrate();
+        Complete();
         DOTween.Sequence().AppendInterval(1.5f).AppendCallback(OnGoMain);
     }
 

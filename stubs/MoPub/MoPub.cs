@@ -1,5 +1,5 @@
 // Stand-in for the MoPub ad SDK: initializes at once, loads an ad unit when asked (an ad is ready only
-// after a load), "shows" it by printing a line and reports it closed normally. Consent is remembered.
+// after a load), "shows" it by printing a line and reports it closed normally. Consent is printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,19 +47,9 @@ public class MoPubAndroid : MoPubBase
 
     public static class PartnerApi
     {
-        public static bool ConsentGranted { get; private set; }
+        public static void GrantConsent() { Debug.Log("[MoPub] consent granted"); }
 
-        public static void GrantConsent()
-        {
-            ConsentGranted = true;
-            Debug.Log("[MoPub] consent granted");
-        }
-
-        public static void RevokeConsent()
-        {
-            ConsentGranted = false;
-            Debug.Log("[MoPub] consent revoked");
-        }
+        public static void RevokeConsent() { Debug.Log("[MoPub] consent revoked"); }
     }
 }
 

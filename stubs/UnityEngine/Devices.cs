@@ -131,8 +131,6 @@ namespace UnityEngine
 
         public int subMeshCount { get { return subMeshes.Count; } }
 
-        public int[] GetTriangles(int submesh) { return subMeshes[submesh]; }
-
         public void SetTriangles(int[] triangles, int submesh)
         {
             while (subMeshes.Count <= submesh)

@@ -194,7 +194,6 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds: Start, Update, coroutines, delayed destroys, a scene load.</summary>
         public static void Step(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
@@ -374,7 +373,6 @@ namespace UnityEngine
 
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }

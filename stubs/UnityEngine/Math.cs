@@ -193,10 +193,5 @@ namespace UnityEngine
         {
             return maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
         }
-
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
-        }
     }
 }
