@@ -15,6 +15,12 @@ namespace Host
     {
         static readonly List<GameObject> added = new List<GameObject>();
 
+        /// <summary>
+        /// What only an approved purchase hands out: the purchase-success callback and the
+        /// revive-life count's setter.
+        /// </summary>
+        static readonly string[] refused = { "GameStateEnd.OnBuyReviveLifeSuccess", "GameInfo.set_ReviveLife" };
+
         public static void Run(string line)
         {
             // Text after # is a comment.
@@ -34,6 +40,9 @@ namespace Host
                     break;
                 case "touch":
                     Engine.Guard(() => Touch(args[0], args.Length > 1 ? args[1] : null));
+                    break;
+                case "tap":
+                    Engine.Guard(() => Tap(args[0]));
                     break;
                 case "pause":
                 case "resume":
@@ -61,10 +70,14 @@ namespace Host
                 Engine.Step(1f / 60f);
         }
 
-        static Type FindType(string name)
+        /// <summary>
+        /// A public type of the game's own, or with stubs also of the stand-ins (the editor's
+        /// components that `add` drops on an object).
+        /// </summary>
+        static Type FindType(string name, bool stubs)
         {
-            Type type = new[] { typeof(GameController).Assembly, typeof(GameObject).Assembly }
-                .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name);
+            Type type = (stubs ? new[] { typeof(GameController).Assembly, typeof(GameObject).Assembly } : new[] { typeof(GameController).Assembly })
+                .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name && t.IsVisible);
             if (type == null)
                 throw new ArgumentException("no type " + name);
             return type;
@@ -90,8 +103,10 @@ namespace Host
         static void Call(string what, string[] args)
         {
             int dot = what.LastIndexOf('.');
-            Type type = FindType(what.Substring(0, dot));
+            Type type = FindType(what.Substring(0, dot), false);
             string name = what.Substring(dot + 1);
+            if (refused.Contains(type.Name + "." + name))
+                throw new ArgumentException(what + " is refused: only an approved purchase gives it");
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .Where(m => m.Name == name && (m.IsPublic || m.IsDefined(typeof(ContextMenu))))
                 .Where(m => m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
@@ -164,6 +179,18 @@ namespace Host
         }
 
         /// <summary>
+        /// A tap on the named active button: its scripts' OnClick.
+        /// </summary>
+        static void Tap(string name)
+        {
+            GameObject target = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (target == null)
+                throw new ArgumentException("no active object named " + name);
+            foreach (MonoBehaviour b in target.GetComponents(typeof(MonoBehaviour)))
+                Engine.Send(b, "OnClick");
+        }
+
+        /// <summary>
         /// Drops scripts on a new object as the editor does: empty references get placeholders and
         /// name=value sets a field; then the object wakes up.
         /// </summary>
@@ -173,7 +200,7 @@ namespace Host
             go.SetActive(false);
             foreach (string typeName in args.Where(a => !a.Contains('=')))
             {
-                Type type = FindType(typeName);
+                Type type = FindType(typeName, true);
                 go.AddComponent(type);
             }
             foreach (Component c in go.GetComponents(typeof(MonoBehaviour)))

@@ -221,10 +221,13 @@ namespace Host
             ui.skin = Screen<UISkin>("skin", t);
             ui.challenge = Screen<UIChallenge>("challenge", t);
             ui.challenge.challengeList = new[] { GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD }.Select(m => new UIChallengeListItem { mode = m }).ToArray();
-            ui.challengeMap = BuildChallengeMap("challengeMap", t, new[] {
+            // After the first twelve stages, classic and speed in turn up to their 15th stages.
+            GameMode[] stages = new[] {
                 GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.CLASSIC, GameMode.TWOTRACK, GameMode.SPEED,
-                GameMode.WORD, GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.CLASSIC, GameMode.TWOTRACK });
-            ui.challengeMap_Race = BuildChallengeMap("challengeMap_Race", t, new[] { GameMode.RACE, GameMode.RACE, GameMode.RACE });
+                GameMode.WORD, GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.CLASSIC, GameMode.TWOTRACK }
+                .Concat(Enumerable.Range(0, 23).Select(i => i % 2 == 0 && i < 22 ? GameMode.CLASSIC : GameMode.SPEED)).ToArray();
+            ui.challengeMap = BuildChallengeMap("challengeMap", t, stages, 0);
+            ui.challengeMap_Race = BuildChallengeMap("challengeMap_Race", t, stages, 3);
             ui.challengeMapStartPopup = Screen<UIPopupChallengeStart>("challengeMapStartPopup", t);
             ui.challengeReady = Screen<UIChallengeReady>("challengeReady", t);
             ui.blockTouch = Obj("blockTouch", t, false);
@@ -272,10 +275,11 @@ namespace Host
         }
 
         /// <summary>
-        /// Stage buttons on a scroll view inside the map's sliding panel (its first child), each
-        /// with a mode and the next stage number of that mode.
+        /// Stage buttons (stage1, stage2...) on a scroll view inside the map's sliding panel (its
+        /// first child), each with a mode and the next stage number of that mode; then the race
+        /// levels' buttons (race1...).
         /// </summary>
-        static UIChallengeMap BuildChallengeMap(string name, Transform t, GameMode[] modes)
+        static UIChallengeMap BuildChallengeMap(string name, Transform t, GameMode[] modes, int raceLevels)
         {
             UIChallengeMap map = Obj(name, t, false).AddComponent<UIChallengeMap>();
             Transform panel = Obj("panel", map.transform).transform;
@@ -294,7 +298,14 @@ namespace Host
                 Placeholders.Fill(button);
                 return button;
             }).ToArray();
-            map.raceButtons = new UIChallengeMapButton[0];
+            map.raceButtons = Enumerable.Range(1, raceLevels).Select(i =>
+            {
+                UIChallengeMapButton button = Add<UIChallengeMapButton>("race" + i, map.content.transform);
+                button.mode = GameMode.RACE;
+                button.stageNumber = button.buttonNumber = i;
+                Placeholders.Fill(button);
+                return button;
+            }).ToArray();
             Placeholders.Fill(map, panel);
             return map;
         }

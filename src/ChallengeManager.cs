@@ -230,11 +230,13 @@ public abstract class ChallengeManager<T> : MonoSingleton<T> where T : MonoBehav
 
     /// <summary>
     /// A stage that ran out of time gets reviveTime more seconds; one that failed at the end of its
-    /// last segment replays that segment.
+    /// last segment replays that segment. Revived, it is no longer the failed stage that the map
+    /// reopens.
     /// </summary>
     public virtual void OnRevive()
     {
         GameInfo.LogEventChallengeRevive(Mode.ToString(), curStageId);
+        UIChallenge.prevStageId = 0;
         if (bTimerOn && remainTime <= 0f)
             remainTime = reviveTime;
         if (Player.Instance.spline.percent >= 1.0)

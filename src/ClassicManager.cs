@@ -16,7 +16,18 @@ public class ClassicManager : ChallengeManager<ClassicManager>
         { 1, new ChallengeInfo(GameMode.CLASSIC, 1, 3, 0) },
         { 2, new ChallengeInfo(GameMode.CLASSIC, 2, 4, 30) },
         { 3, new ChallengeInfo(GameMode.CLASSIC, 3, 5, 25) },
-        { 4, new ChallengeInfo(GameMode.CLASSIC, 4, 6, 20) }
+        { 4, new ChallengeInfo(GameMode.CLASSIC, 4, 6, 20) },
+        { 5, new ChallengeInfo(GameMode.CLASSIC, 5, 7, 21) },
+        { 6, new ChallengeInfo(GameMode.CLASSIC, 6, 8, 24) },
+        { 7, new ChallengeInfo(GameMode.CLASSIC, 7, 9, 27) },
+        { 8, new ChallengeInfo(GameMode.CLASSIC, 8, 10, 30) },
+        { 9, new ChallengeInfo(GameMode.CLASSIC, 9, 11, 33) },
+        { 10, new ChallengeInfo(GameMode.CLASSIC, 10, 12, 36) },
+        { 11, new ChallengeInfo(GameMode.CLASSIC, 11, 13, 39) },
+        { 12, new ChallengeInfo(GameMode.CLASSIC, 12, 14, 42) },
+        { 13, new ChallengeInfo(GameMode.CLASSIC, 13, 15, 45) },
+        { 14, new ChallengeInfo(GameMode.CLASSIC, 14, 16, 48) },
+        { 15, new ChallengeInfo(GameMode.CLASSIC, 15, 17, 51) }
     };
 
     protected override GameMode Mode { get { return GameMode.CLASSIC; } }

@@ -23,13 +23,13 @@ public class RaceManager : ChallengeManager<RaceManager>
 
     public AI aiPrefab;
     /// <summary>
-    /// Each AI's speed as a share of the race speed; one AI per entry.
+    /// Each AI's speed as a share of the race speed; one AI per entry. None is faster than the
+    /// race speed, so a ball that rolls to the finish without dying wins every level.
     /// </summary>
-    public float[] aiSpeedRates = { 0.9f, 0.95f, 1.05f };
+    public float[] aiSpeedRates = { 0.9f, 0.95f, 0.98f };
     public List<AI> aiList = new List<AI>();
     public bool bAutoStart;
 
-    private bool bStarted;
     private List<SplineComputer> track = new List<SplineComputer>();
 
     protected override GameMode Mode { get { return GameMode.RACE; } }
@@ -42,13 +42,13 @@ public class RaceManager : ChallengeManager<RaceManager>
     }
 
     /// <summary>
-    /// Levels past the last one replay the last one.
+    /// Levels past the last one replay the last one, and still count as their own level.
     /// </summary>
     public override void StartMission(int id)
     {
-        bStarted = false;
         ClearAIList();
         base.StartMission(Math.Min(id, GetTableCount()));
+        curStageId = id;
     }
 
     /// <summary>
@@ -75,8 +75,9 @@ public class RaceManager : ChallengeManager<RaceManager>
             aiList.Add(ai);
         }
         MonoSingleton<UI>.Instance.ingame.InitRaceNewAIProgress(aiList.Count);
+        MonoSingleton<UI>.Instance.challengeMap_Race.bLoadedRaceMap = true;
 
-        if (bStarted)
+        if (GameController.Instance.IsPlaying())
             StartAIs();
         if (bAutoStart)
         {
@@ -87,8 +88,15 @@ public class RaceManager : ChallengeManager<RaceManager>
 
     public override void OnStart()
     {
-        bStarted = true;
         MonoSingleton<GameInfo>.Instance.RacePlayCount++;
+    }
+
+    /// <summary>
+    /// The AIs roll off when the player's ball does (after the tutorial, or a revive).
+    /// </summary>
+    public override void SetSpeed()
+    {
+        base.SetSpeed();
         StartAIs();
     }
 
@@ -171,14 +179,12 @@ public class RaceManager : ChallengeManager<RaceManager>
     }
 
     /// <summary>
-    /// After a cleared race the main scene reloads straight into the next race.
+    /// After a cleared race the main scene reloads straight into the next race; after a failed one
+    /// it goes main.
     /// </summary>
     public void OnTapToContinue()
     {
-        if (!bComplete)
-            return;
-
-        GameController.bBeginRaceImmediately = true;
+        GameController.bBeginRaceImmediately = bComplete;
         GameController.Instance.gamestateEnd.OnGoMain();
     }
 
@@ -186,12 +192,6 @@ public class RaceManager : ChallengeManager<RaceManager>
     {
         foreach (AI ai in aiList)
             ai.spline.follow = false;
-    }
-
-    public override void OnRevive()
-    {
-        base.OnRevive();
-        StartAIs();
     }
 
     public override void OnFail()

@@ -14,7 +14,19 @@ public class SpeedManager : ChallengeManager<SpeedManager>
     {
         { 1, new ChallengeInfo(GameMode.SPEED, 1, 2, 20) },
         { 2, new ChallengeInfo(GameMode.SPEED, 2, 3, 20) },
-        { 3, new ChallengeInfo(GameMode.SPEED, 3, 4, 25) }
+        { 3, new ChallengeInfo(GameMode.SPEED, 3, 4, 25) },
+        { 4, new ChallengeInfo(GameMode.SPEED, 4, 5, 30) },
+        { 5, new ChallengeInfo(GameMode.SPEED, 5, 6, 35) },
+        { 6, new ChallengeInfo(GameMode.SPEED, 6, 7, 40) },
+        { 7, new ChallengeInfo(GameMode.SPEED, 7, 8, 45) },
+        { 8, new ChallengeInfo(GameMode.SPEED, 8, 9, 50) },
+        { 9, new ChallengeInfo(GameMode.SPEED, 9, 10, 55) },
+        { 10, new ChallengeInfo(GameMode.SPEED, 10, 11, 60) },
+        { 11, new ChallengeInfo(GameMode.SPEED, 11, 12, 65) },
+        { 12, new ChallengeInfo(GameMode.SPEED, 12, 13, 70) },
+        { 13, new ChallengeInfo(GameMode.SPEED, 13, 14, 75) },
+        { 14, new ChallengeInfo(GameMode.SPEED, 14, 15, 80) },
+        { 15, new ChallengeInfo(GameMode.SPEED, 15, 16, 85) }
     };
 
     private int goalCount;

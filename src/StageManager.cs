@@ -219,6 +219,8 @@ public class StageManager : MonoSingleton<StageManager> {
 
 		list.Clear();
 		list.Add (origin);
+		// The origin may have been hidden when a ball last passed it.
+		ShowMapsList();
 		origin.GetComponent<Map>().UpdateMaterial(false);
 
 		ClearMaplist();

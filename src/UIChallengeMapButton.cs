@@ -26,6 +26,17 @@ public class UIChallengeMapButton : MonoBehaviour
     }
 
     /// <summary>
+    /// A tap: a current or cleared stage opens its start popup, a locked one nothing.
+    /// </summary>
+    public void OnClick()
+    {
+        if (state == ChallengeState.LOCKED)
+            return;
+
+        MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap(mode, stageNumber, buttonNumber);
+    }
+
+    /// <summary>
     /// The unlock effect: the stage becomes the current one.
     /// </summary>
     public void ShowCurrentStageFx()

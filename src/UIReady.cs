@@ -28,8 +28,25 @@ public class UIReady : MonoBehaviour
         if (GameController.bShowChallenge)
         {
             GameController.bShowChallenge = false;
-            MonoSingleton<UI>.Instance.challengeMap.Show();
+            OnChallenge();
         }
+    }
+
+    /// <summary>
+    /// Opens the challenge map. Cohort ADD_RACE_IN_CHALLENGE opens the race map instead, over the
+    /// race built at the player's race level, which its race button shows.
+    /// </summary>
+    public void OnChallenge()
+    {
+        if (DalmevanSauce.GetPlayerCohort() != "ADD_RACE_IN_CHALLENGE")
+        {
+            MonoSingleton<UI>.Instance.challengeMap.Show();
+            return;
+        }
+
+        OnRace(false);
+        MonoSingleton<UI>.Instance.challengeReady.gameObject.SetActive(false);
+        MonoSingleton<UI>.Instance.challengeMap_Race.Show();
     }
 
     /// <summary>

@@ -18,19 +18,22 @@ public class ChallengeTests
         return new[] { "--prefs", Launch.Prefs(new[] { "SHOW_TUTORIAL=1" }.Concat(values).ToArray()) };
     }
 
-    static string Stage(string mode, int id, int button)
+    /// <summary>
+    /// Opens the map, taps the stage button and confirms its popup.
+    /// </summary>
+    static string Stage(int button)
     {
-        return string.Format("call UIPopupChallengeStart.ShowChallengeMap {0} {1} {2}; call UIPopupChallengeStart.OnYes; ", mode, id, button);
+        return string.Format("call UIReady.OnChallenge; wait 0.5; tap stage{0}; call UIPopupChallengeStart.OnYes; ", button);
     }
 
     [Fact]
     public void TheMapShowsCountsStatesAndCloudsThenSlidesOut()
     {
-        string output = Launch.Run("call UIChallengeMap.Show; wait 0.5; screen; call UIChallengeMap.OnExit; wait 0.5; screen", false,
+        string output = Launch.Run("call UIReady.OnChallenge; wait 0.5; screen; call UIChallengeMap.OnExit; wait 0.5; screen", false,
             new[] { "stage1/UIChallengeMapButton.state", "stage2/UIChallengeMapButton.state", "blockTouch/GameObject.activeSelf" }, Played());
 
         Assert.Contains("curCount: \"0\"", output.Screen(0));
-        Assert.Contains("maxCount: \"10\"", output.Screen(0));
+        Assert.Contains("maxCount: \"33\"", output.Screen(0));
         Assert.Contains("clouds0", output.Screen(0));
         Assert.DoesNotContain("[challengeMap]", output.Screen(1));
         Assert.Contains("[probe] stage1/UIChallengeMapButton.state = CURRENT", output);
@@ -59,20 +62,34 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void TheMapsRaceButtonStartsARaceAtOnce()
+    public void TheMapsRaceButtonStartsARaceAtOnceAndTheRaceMapCohortShowsTheRaceBuiltBehindIt()
     {
-        string output = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnRace; wait 1; screen", Played());
+        string[] cohort = { "--cohort", "ADD_RACE_IN_CHALLENGE" };
+        string output = Launch.Run("call UIReady.OnChallenge; call UIChallengeMap.OnRace; wait 1; screen", Played());
+        string race = Launch.Run("call UIReady.OnChallenge; wait 0.5; screen; call UIChallengeMap.OnRace; screen", Played().Concat(cohort).ToArray());
+        string main = Launch.Run("call UIReady.OnChallenge; wait 0.5; call UIChallengeMap.OnMain; wait 1.5; screen", Played().Concat(cohort).ToArray());
+        string stage = Launch.Run(Stage(1) + "wait 0.5; screen", Played().Concat(cohort).ToArray());
 
         Assert.Contains("RACE_001_BEGIN", output);
         Assert.Contains("state=PLAYING mode=RACE", output.Status());
         Assert.DoesNotContain("[challengeMap]", output.Screen());
+        Assert.Contains("[challengeMap_Race]", race.Screen(0));
+        Assert.Equal(35 + 3, race.Screen(0).Split("textNumber: ").Length - 1);
+        Assert.Contains("state=READY mode=RACE", race.Screen(0));
+        Assert.Contains("textDesc: \"Finish 3rd or better\"", race.Screen(1));
+        Assert.DoesNotContain("[challengeMap_Race]", race.Screen(1));
+        Assert.Contains("[ready]", main.Screen());
+        Assert.Contains("mode=ENDLESS", main.Screen());
+        Assert.Contains("textDesc: \"Get 3 points\"", stage.Screen());
+        Assert.Contains("mode=CLASSIC", stage.Screen());
+        Assert.DoesNotContain("[challengeMap_Race]", stage.Screen());
     }
 
     [Fact]
     public void BothStartPopupsAndTheReadyScreenLeadIntoTheStage()
     {
         string list = Launch.Run("call UIPopupChallengeStart.Show CLASSIC 2 2; screen; call UIPopupChallengeStart.OnYes; screen; " + Tap + "wait 0.5; screen", Played());
-        string word = Launch.Run("call UIPopupChallengeStart.ShowChallengeMap WORD 1 3; screen", Played());
+        string word = Launch.Run("call UIReady.OnChallenge; wait 0.5; tap stage4; screen; tap stage1; screen; tap stage3; screen", Played("LastChallengeStage=3"));
 
         Assert.Contains("title: \"STAGE 2\"", list.Screen(0));
         Assert.Contains("msg: \"Get 4 points in 30 seconds\"", list.Screen(0));
@@ -81,8 +98,12 @@ public class ChallengeTests
         Assert.DoesNotContain("[ready]", list.Screen(1));
         Assert.Contains("challengeTargetPoint: \"/4\"", list.Screen(2));
         Assert.Contains("state=PLAYING mode=CLASSIC", list.Screen(2));
-        Assert.Contains("wordSubTitle: \"RED\"", word.Screen());
-        Assert.Contains("stepBtn", word.Screen());
+        Assert.DoesNotContain("[challengeMapStartPopup]", word.Screen(0));
+        Assert.Contains("title: \"STAGE 1\"", word.Screen(1));
+        Assert.Contains("msg: \"Get 3 points\"", word.Screen(1));
+        Assert.Contains("title: \"STAGE 3\"", word.Screen(2));
+        Assert.Contains("wordSubTitle: \"RED\"", word.Screen(2));
+        Assert.Contains("stepBtn", word.Screen(2));
     }
 
     [Fact]
@@ -97,21 +118,25 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void AClearedClassicStageCountsTowardsTheRoadUnlocks()
+    public void TheFifteenthClassicClearUnlocksTheLastClassicRoad()
     {
-        string output = Launch.Run("call RoadManager.GetUnlockedCount; " + Stage("CLASSIC", 1, 1) + Tap + Touch3 + "wait 3; call RoadManager.GetUnlockedCount", Played());
+        string touches = string.Concat(Enumerable.Repeat("touch Red; wait 0.6; ", 17));
+        string output = Launch.Run("call RoadManager.GetUnlockedCount; " + Stage(33) + "screen; " + Tap + touches + "wait 3; call RoadManager.GetUnlockedCount",
+            Played("CLASSIC_CLEAR=14", "LastChallengeStage=33"));
 
+        Assert.Contains("textDesc: \"Get 17 points in 51 seconds\"", output.Screen());
         Assert.Contains("CLEARCLASSIC=1", output);
-        Assert.Contains("[GameAnalytics] progression Complete CHALLENGE_1", output);
-        Assert.Contains("=> 1\n", output);
-        Assert.Contains("=> 2\n", output);
+        Assert.Contains("[GameAnalytics] progression Complete CHALLENGE_33", output);
+        Assert.Contains("GetUnlockedCount\n=> 5\n", output);
+        Assert.EndsWith("GetUnlockedCount\n=> 6\n", output);
     }
 
     [Fact]
     public void AFailedClassicStageShowsTheFailScreenWithItsReviveAndComesBackToItsPopup()
     {
-        string output = Launch.Run(Stage("CLASSIC", 2, 4) + Tap + "call GameLogic.Dead true; wait 2.5; screen; call GameStateEnd.OnRevive; screen; " +
-            "call GameLogic.Dead true; wait 1.5; call UIChallengeFail.UpdateCoin; screen; call GameLogic.OnTapToContinue; wait 1.5; screen", Played("Coin=7"));
+        string output = Launch.Run(Stage(4) + Tap + "call GameLogic.Dead true; wait 2.5; screen; call GameStateEnd.OnRevive; screen; " +
+            "call GameLogic.Dead true; wait 1.5; call UIChallengeFail.UpdateCoin; screen; call GameLogic.OnTapToContinue; wait 1.5; screen", Played("Coin=7", "LastChallengeStage=4"));
+        string revived = Launch.Run(Stage(1) + Tap + "call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnRevive; " + Touch3 + "wait 7; screen", Played());
 
         Assert.Contains("CLASSIC_002_FAIL", output);
         Assert.Contains("[challengeFail]", output.Screen(0));
@@ -122,12 +147,15 @@ public class ChallengeTests
         Assert.Contains("textCoin: \"7\"", output.Screen(2));
         Assert.Contains("title: \"STAGE 4\"", output.Screen(3));
         Assert.Contains("msg: \"Get 4 points in 30 seconds\"", output.Screen(3));
+        Assert.Contains("[sound] winning2", revived);
+        Assert.Contains("curCount: \"1\"", revived.Screen());
+        Assert.DoesNotContain("[challengeMapStartPopup]", revived.Screen());
     }
 
     [Fact]
     public void RunningOutOfTimeFailsTheStage()
     {
-        string output = Launch.Run(Stage("CLASSIC", 4, 11) + Tap + "wait 19.5; screen; wait 2; screen", Played());
+        string output = Launch.Run(Stage(11) + Tap + "wait 19.5; screen; wait 2; screen", Played("LastChallengeStage=11"));
 
         Assert.Contains("challengeSec: \"1\"", output.Screen(0));
         Assert.Contains("state=PLAYING", output.Screen(0));
@@ -136,39 +164,46 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void ASpeedStageCountsGoalLinesToItsFinalLineInTime()
+    public void TheFifteenthSpeedStageCountsGoalLinesToItsFinalLineAndUnlocksItsSkin()
     {
-        string output = Launch.Run(Stage("SPEED", 1, 2) + Tap + "wait 0.5; screen; wait 2.5; screen; wait 2; call GameInfo.GetAchieveGameStat 7", false,
-            new[] { "GoalLine4(Clone)/Transform.parent", "GoalLine3(Clone)/Transform.parent" }, Played());
+        string[] prefs = Played("SPEED_CLEAR=14", "LastChallengeStage=35");
+        string built = Launch.Run(Stage(35), false, new[] { "GoalLine4(Clone)/Transform.position" }, prefs);
+        string output = Launch.Run("call SkinManager.HasNewUnlockSkin; " + Stage(35) + Tap + "wait 0.5; screen; wait 2.5; screen; wait 20; call GameInfo.GetAchieveGameStat 7; " +
+            "call SkinManager.HasNewUnlockSkin", prefs);
 
-        Assert.Contains("speedTargetPoint: \"/2\"", output.Screen(0));
-        Assert.Contains("speedSec: \"20\"", output.Screen(0));
+        Assert.Contains("speedTargetPoint: \"/16\"", output.Screen(0));
+        Assert.Contains("speedSec: \"85\"", output.Screen(0));
         Assert.Contains("speedPoint: \"1\"", output.Screen(1));
         Assert.Contains("CLEARSPEED=1", output);
-        Assert.Contains("=> 1", output);
-        Assert.Contains("[probe] GoalLine4(Clone)/Transform.parent = SpeedManager_3(Clone)", output);
-        Assert.Contains("[probe] GoalLine3(Clone)/Transform.parent = SpeedManager_2(Clone)", output);
+        Assert.Contains("HasNewUnlockSkin\n=> 2\n", output);
+        Assert.Contains("GetAchieveGameStat 7\n=> 15\n> call SkinManager.HasNewUnlockSkin\n=> 3\n", output);
+        Assert.Contains("[probe] GoalLine4(Clone)/Transform.position = (0, 0, 680)", built);
     }
 
     [Fact]
-    public void ARaceIsRankedByProgressAndItsClearOpensTheNextRace()
+    public void EveryRaceLevelIsWonByRollingToTheFinishAndCountsAndAFailedRaceIsLeftByItsTap()
     {
-        string cleared = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 1; screen; touch Red AI1; wait 9; screen; " +
-            "call GameLogic.OnTapToContinue; wait 1; screen; call GameInfo.get_RaceLevel; call GameInfo.get_RacePlayCount", Played());
-        string failed = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 1; call GameLogic.Dead true; wait 1.5; screen", Played());
+        string cleared = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 1; screen; touch Red AI1; wait 11; screen; call GameInfo.GetAchieveGameStat 8; " +
+            "call GameLogic.OnTapToContinue; wait 1; screen; " + Tap + "wait 12; call GameInfo.GetAchieveGameStat 8; call GameInfo.get_RaceLevel; call GameInfo.get_RacePlayCount",
+            Played("RaceLevel=3", "RACE_CLEAR=2"));
+        string failed = Launch.Run("call UIReady.OnRace false; wait 0.5; " + Tap + "wait 2; call UITutorial.OnClose; wait 1; screen; call GameLogic.Dead true; wait 1.5; screen; " +
+            "call GameLogic.OnTapToContinue; wait 1.5; screen");
 
-        Assert.Contains("racePoint: \"2\"", cleared.Screen(0));
-        Assert.Contains("raceTargetRank: \"3rd\"", cleared.Screen(0));
-        Assert.Contains("RACE_001_COMPLETE", cleared);
+        Assert.Contains("racePoint: \"1\"", cleared.Screen(0));
+        Assert.Contains("raceTargetRank: \"1st\"", cleared.Screen(0));
+        Assert.Contains("RACE_003_COMPLETE", cleared);
         Assert.Contains("TAP TO START", cleared.Screen(1));
-        Assert.Contains("textDesc: \"Finish 2nd or better\"", cleared.Screen(2));
-        Assert.Contains("RACE_002_BEGIN", cleared);
-        Assert.Contains("get_RaceLevel\n=> 2\n> call GameInfo.get_RacePlayCount\n=> 1", cleared);
-        Assert.Contains("JumpBox.OnTriggerEnter\n> wait 9", cleared);
-        Assert.Contains("textRaceRank: \"2\"", failed.Screen());
-        Assert.Contains("textRaceRankTh: \"2nd\"", failed.Screen());
-        Assert.Contains("textRaceSubject: \"Finish 3rd or better!\"", failed.Screen());
+        Assert.Contains("GetAchieveGameStat 8\n=> 3\n", cleared);
+        Assert.Contains("textDesc: \"Finish 1st or better\"", cleared.Screen(2));
+        Assert.Contains("RACE_004_COMPLETE", cleared);
+        Assert.Contains("GetAchieveGameStat 8\n=> 4\n> call GameInfo.get_RaceLevel\n=> 5\n> call GameInfo.get_RacePlayCount\n=> 2", cleared);
+        Assert.Contains("JumpBox.OnTriggerEnter\n> wait 11", cleared);
+        Assert.Contains("racePoint: \"1\"", failed.Screen(0));
+        Assert.Contains("textRaceRankTh: \"1st\"", failed.Screen(1));
+        Assert.Contains("textRaceSubject: \"Finish 3rd or better!\"", failed.Screen(1));
         Assert.Contains("RACE_001_FAIL", failed);
+        Assert.Contains("[ready]", failed.Screen(2));
+        Assert.DoesNotContain("[challengeFail]", failed.Screen(2));
     }
 
     [Fact]
@@ -179,9 +214,9 @@ public class ChallengeTests
             Played().Concat(new[] { "--cohort", "CHANGE_UI_SKIN" }).ToArray());
 
         Assert.Contains("panelRaceModeNew", output.Screen());
-        Assert.Contains("[probe] raceNumber2/GameObject.activeSelf = True", output);
-        Assert.Contains("[probe] raceNumber1/GameObject.activeSelf = False", output);
-        Assert.Contains("[probe] raceNewAIProgress3/Canvas.sortingOrder = 103", output);
+        Assert.Contains("[probe] raceNumber1/GameObject.activeSelf = True", output);
+        Assert.Contains("[probe] raceNumber2/GameObject.activeSelf = False", output);
+        Assert.Contains("[probe] raceNewAIProgress3/Canvas.sortingOrder = 102", output);
     }
 
     [Fact]
@@ -196,7 +231,7 @@ public class ChallengeTests
     [Fact]
     public void AWordStageFliesEachLetterIntoTheWordBar()
     {
-        string output = Launch.Run(Stage("WORD", 1, 3) + "screen; " + Tap + "wait 0.5; screen; wait 4; screen; wait 2; screen; wait 2; screen; wait 3", Played());
+        string output = Launch.Run(Stage(3) + "screen; " + Tap + "wait 0.5; screen; wait 4; screen; wait 2; screen; wait 2; screen; wait 3", Played("LastChallengeStage=3"));
 
         Assert.Contains("textSubTitle: \"RED\"", output.Screen(0));
         Assert.Contains("wordText: \"RED\"", output.Screen(1));
@@ -209,9 +244,9 @@ public class ChallengeTests
     [Fact]
     public void ATwoTrackStageIsNarrowAndEndsAtTheFinalLineOnItsLastSegment()
     {
-        string built = Launch.Run(Stage("TWOTRACK", 1, 5) + "call GameLogic.GetRoadWidth", false,
-            new[] { "GoalLine4(Clone)/Transform.parent", "TwoTrackManager_3(Clone)/Transform.position" }, Played());
-        string played = Launch.Run(Stage("TWOTRACK", 1, 5) + Tap + "wait 9; screen; wait 3", Played());
+        string built = Launch.Run(Stage(5) + "call GameLogic.GetRoadWidth", false,
+            new[] { "GoalLine4(Clone)/Transform.parent", "TwoTrackManager_3(Clone)/Transform.position" }, Played("LastChallengeStage=5"));
+        string played = Launch.Run(Stage(5) + Tap + "wait 9; screen; wait 3", Played("LastChallengeStage=5"));
 
         Assert.Contains("=> 1.1", built);
         Assert.Contains("TwoTrackManager_3(Clone)\nTWOTRACK_001_BEGIN", built);
@@ -243,7 +278,7 @@ public class ChallengeTests
     [Fact]
     public void AClearOpensANewStageOfTheNextModeUntilTheMapShowsIt()
     {
-        string output = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnExit; call SpeedManager.HasNewStage; " + Stage("CLASSIC", 1, 1) + Tap + Touch3 +
+        string output = Launch.Run("call UIChallengeMap.Show; call UIChallengeMap.OnExit; wait 0.5; call SpeedManager.HasNewStage; " + Stage(1) + Tap + Touch3 +
             "wait 0.2; call SpeedManager.HasNewStage; call ClassicManager.HasNewStage; wait 3; call SpeedManager.HasNewStage", Played());
 
         Assert.Contains("=> False\n", output.Split("> touch")[0]);

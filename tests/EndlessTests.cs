@@ -60,13 +60,20 @@ public class EndlessTests
     [Fact]
     public void EveryRoadEndJoinsTheNextRoadAndShowsItsNumber()
     {
-        string output = Launch.Run(Start + "wait 2.3; screen; wait 2.2; screen");
+        string output = Launch.Run(Start + "wait 2.3; screen; wait 2.2; screen; call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnTryAgain; wait 0.1", false,
+            new[] { "OriginNormal/GameObject.activeSelf" });
+        string leave = Start + "wait 2.5; call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnTryAgain; wait 2.5; call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnGoMain; wait 1";
+        string main = Launch.Run(leave, false, new[] { "OriginNormal/GameObject.activeSelf" });
+        string uiSkin = Launch.Run(leave, false, new[] { "OriginTest/GameObject.activeSelf" }, "--cohort", "CHANGE_UI_SKIN");
 
         Assert.Contains("Text: \"ROAD 1\"", output.Screen(0));
         Assert.Contains("Text: \"ROAD 2\"", output.Screen(1));
-        Assert.Contains("track=2", output.Status());
+        Assert.Contains("track=2", output.Screen(1));
         Assert.Equal(2, Count(output, "[sound] newRoad"));
         Assert.DoesNotContain("[exception]", output);
+        Assert.Contains("[probe] OriginNormal/GameObject.activeSelf = True", output);
+        Assert.Contains("[probe] OriginNormal/GameObject.activeSelf = True", main);
+        Assert.Contains("[probe] OriginTest/GameObject.activeSelf = True", uiSkin);
     }
 
     [Fact]
@@ -146,12 +153,15 @@ public class EndlessTests
     public void BuyingReviveLivesGivesNothingUnpaidAndTenWhenTheStoreApproves()
     {
         string commands = Start + "call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnBuyReviveLife; screen";
-        string unpaid = Launch.Run(commands);
+        string unpaid = Launch.Run(commands + "; call GameStateEnd.OnBuyReviveLifeSuccess; call GameInfo.set_ReviveLife 99; call PlayerPrefs.SetInt ReviveLife 99; " +
+            "call GameInfo.get_ReviveLife");
         string paid = Launch.Run(commands, true, new string[0]);
 
         Assert.Contains("[store] purchase com.evtator.colorroad.buy_revive_life: unpaid", unpaid);
         Assert.Contains("buyReviveLife", unpaid.Screen());
-        Assert.DoesNotContain("Success", unpaid);
+        Assert.DoesNotContain("Success to purchase", unpaid);
+        Assert.Equal(3, Count(unpaid, "[exception] ArgumentException"));
+        Assert.EndsWith("=> 0\n", unpaid);
         Assert.Contains("textMsg: \"Success to purchase!\"", paid.Screen());
         Assert.Contains("textCurrentReviveLife: \"10\"", paid.Screen());
         Assert.Contains("reviveByLife", paid.Screen());
