@@ -289,23 +289,18 @@ namespace Host
             map.scrollRect.content = (RectTransform)Obj("content", map.scrollRect.viewport).transform;
             map.scrollRect.content.rect = new Rect(0, 0, 640, 150 * modes.Length + 1136);
             map.content = map.scrollRect.content.gameObject;
-            map.buttons = modes.Select((m, i) =>
+            UIChallengeMapButton Button(string buttonName, GameMode mode, int stageNumber, int buttonNumber, int y)
             {
-                UIChallengeMapButton button = Add<UIChallengeMapButton>("stage" + (i + 1), map.content.transform);
-                button.mode = m;
-                button.stageNumber = modes.Take(i + 1).Count(x => x == m);
-                button.transform.localPosition = new Vector3(0, -150 * i - 568, 0);
+                UIChallengeMapButton button = Add<UIChallengeMapButton>(buttonName, map.content.transform);
+                button.mode = mode;
+                button.stageNumber = stageNumber;
+                button.buttonNumber = buttonNumber;
+                button.transform.localPosition = new Vector3(0, y, 0);
                 Placeholders.Fill(button);
                 return button;
-            }).ToArray();
-            map.raceButtons = Enumerable.Range(1, raceLevels).Select(i =>
-            {
-                UIChallengeMapButton button = Add<UIChallengeMapButton>("race" + i, map.content.transform);
-                button.mode = GameMode.RACE;
-                button.stageNumber = button.buttonNumber = i;
-                Placeholders.Fill(button);
-                return button;
-            }).ToArray();
+            }
+            map.buttons = modes.Select((m, i) => Button("stage" + (i + 1), m, modes.Take(i + 1).Count(x => x == m), i + 1, -150 * i - 568)).ToArray();
+            map.raceButtons = Enumerable.Range(1, raceLevels).Select(i => Button("race" + i, GameMode.RACE, i, i, 0)).ToArray();
             Placeholders.Fill(map, panel);
             return map;
         }
