@@ -37,7 +37,12 @@ namespace Host
                 }
             }
             if (prefs != null)
+            {
                 PlayerPrefs.Load(prefs);
+                // Only an approved purchase gives these, and the store approves no run that a person starts.
+                PlayerPrefs.DeleteKey("ReviveLife");
+                PlayerPrefs.DeleteKey("DalmevanPremium");
+            }
 
             Scenes.Register();
             SceneManager.LoadScene("Boot");

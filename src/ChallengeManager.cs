@@ -32,7 +32,7 @@ public abstract class ChallengeManager<T> : MonoSingleton<T> where T : MonoBehav
     /// </summary>
     protected abstract bool IsSuccess();
 
-    public ChallengeInfo GetInfo(int id)
+    public virtual ChallengeInfo GetInfo(int id)
     {
         return Table.ContainsKey(id) ? Table[id] : null;
     }

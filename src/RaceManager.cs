@@ -41,14 +41,18 @@ public class RaceManager : ChallengeManager<RaceManager>
         return maps.Length;
     }
 
-    /// <summary>
-    /// Levels past the last one replay the last one, and still count as their own level.
-    /// </summary>
     public override void StartMission(int id)
     {
         ClearAIList();
-        base.StartMission(Math.Min(id, GetTableCount()));
-        curStageId = id;
+        base.StartMission(id);
+    }
+
+    /// <summary>
+    /// Levels past the last one replay the last one, and still count as their own level.
+    /// </summary>
+    public override ChallengeInfo GetInfo(int id)
+    {
+        return base.GetInfo(Math.Min(id, GetTableCount()));
     }
 
     /// <summary>

@@ -43,10 +43,10 @@ public class AdsTests
     [Fact]
     public void APremiumPurchaseTheStoreApprovesEndsBannersAndInterstitialsButNotRewardedVideos()
     {
-        string prefs = Launch.Prefs();
         string unpaid = Launch.Run("call DalmevanSauce.Purchase com.evtator.colorroad.premium; wait 31; " + Game + Game + Show);
-        string paid = Launch.Run("call DalmevanSauce.Purchase com.evtator.colorroad.premium; wait 31; " + Game + Game + Show, true, new string[0], "--prefs", prefs);
-        string next = Launch.Run("call DalmevanSauce.ShowRewardedVideo null", "--prefs", prefs);
+        string paid = Launch.Run("call DalmevanSauce.Purchase com.evtator.colorroad.premium; wait 31; " + Game + Game + Show +
+            "call DalmevanSauce.ShowBanner null; call DalmevanSauce.ShowRewardedVideo null", true, new string[0]);
+        string next = paid.Split("> call DalmevanSauce.ShowBanner null").Last();
 
         Assert.Contains("[ad] interstitial-unit shown", unpaid);
         Assert.Contains("[MoPub] banner-unit hidden", paid);

@@ -195,6 +195,7 @@ public class ChallengeTests
         Assert.Contains("TAP TO START", cleared.Screen(1));
         Assert.Contains("GetAchieveGameStat 8\n=> 3\n", cleared);
         Assert.Contains("textDesc: \"Finish 1st or better\"", cleared.Screen(2));
+        Assert.Contains("RACE_004_BEGIN", cleared);
         Assert.Contains("RACE_004_COMPLETE", cleared);
         Assert.Contains("GetAchieveGameStat 8\n=> 4\n> call GameInfo.get_RaceLevel\n=> 5\n> call GameInfo.get_RacePlayCount\n=> 2", cleared);
         Assert.Contains("JumpBox.OnTriggerEnter\n> wait 11", cleared);

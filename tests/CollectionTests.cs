@@ -93,12 +93,13 @@ public class CollectionTests
     [Fact]
     public void PopupsConfirmCancelAndTheBackKeyClosesTheNewestFirst()
     {
-        string output = Launch.Run("call UIPopupBuyCoin.Show 5 null; call UIPopupBuyHeart.Show null; screen; call GameInfo.ClosePopup; screen; " +
+        string output = Launch.Run("call GameStateReady.End; call UITutorial.OnClose; call GameLogic.Dead true; wait 1.5; call GameStateEnd.OnBuyReviveLife; call MsgBox.OnYes; " +
+            "call UIPopupBuyCoin.Show 5 null; call UIPopupBuyHeart.Show null; screen; call GameInfo.ClosePopup; screen; " +
             "call UIPopupBuyCoin.OnYes; call GameInfo.ClosePopup; call UIChallengeMap.OnResetChallenge; call MsgBox.OnNo; " +
-            "call UINotice.Show null hello 0 null; call UINotice.OnClickBanner; wait 1; screen; wait 1.2; screen", "--prefs", Launch.Prefs("ReviveLife=3"));
+            "call UINotice.Show null hello 0 null; call UINotice.OnClickBanner; wait 1; screen; wait 1.2; screen", true, new string[0]);
 
         Assert.Contains("textCoin: \"5\"", output.Screen(0));
-        Assert.Contains("heart: \"3\"", output.Screen(0));
+        Assert.Contains("heart: \"10\"", output.Screen(0));
         Assert.DoesNotContain("[popupBuyHeart]", output.Screen(1));
         Assert.Contains("[popupBuyCoin]", output.Screen(1));
         Assert.Contains("ClosePopup\n=> False", output);

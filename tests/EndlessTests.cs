@@ -136,14 +136,16 @@ public class EndlessTests
     public void ALifeOrTenCoinsReviveAndTooFewShowANotice()
     {
         string die = Start + "call GameLogic.Dead true; wait 1.5; ";
-        string rich = Launch.Run(die + "call GameStateEnd.OnReviveByCoin; screen; " + die.Replace(Start, "") + "call GameStateEnd.OnReviveByLife; screen",
-            "--prefs", Launch.Prefs("Coin=25", "ReviveLife=1"));
+        string rich = Launch.Run(die + "call GameStateEnd.OnReviveByCoin; screen; " + die.Replace(Start, "") +
+            "call GameStateEnd.OnBuyReviveLife; call GameStateEnd.OnReviveByLife; screen; call GameInfo.get_ReviveLife", true, new string[0],
+            "--prefs", Launch.Prefs("Coin=25"));
         string poor = Launch.Run(die + "call GameStateEnd.OnReviveByCoin; screen; call MsgBox.OnNo; call GameStateEnd.OnReviveByLife; screen",
             "--prefs", Launch.Prefs("Coin=9"));
 
         Assert.Contains("state=PLAYING", rich.Screen(0));
         Assert.Contains("state=PLAYING", rich.Screen(1));
         Assert.Contains("USEREVIVE=2", rich);
+        Assert.EndsWith("=> 9\n", rich);
         Assert.Contains("textMsg: \"Not Enough Coin\"", poor.Screen(0));
         Assert.Contains("textMsg: \"Not Enough Life\"", poor.Screen(1));
         Assert.Contains("state=END", poor.Screen(1));

@@ -20,6 +20,7 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); }
 
         /// <summary>Reads the prefs file the host was given, one "key TAB i|s TAB value" a line.</summary>
         public static void Load(string path)
