@@ -46,13 +46,13 @@ public class AdsTests
         string unpaid = Launch.Run("call DalmevanSauce.Purchase com.evtator.colorroad.premium; wait 31; " + Game + Game + Show);
         string paid = Launch.Run("call DalmevanSauce.Purchase com.evtator.colorroad.premium; wait 31; " + Game + Game + Show +
             "call DalmevanSauce.ShowBanner null; call DalmevanSauce.ShowRewardedVideo null", true, new string[0]);
-        string next = paid.Split("> call DalmevanSauce.ShowBanner null").Last();
+        string afterPurchase = paid.Split("> call DalmevanSauce.ShowBanner null").Last();
 
         Assert.Contains("[ad] interstitial-unit shown", unpaid);
         Assert.Contains("[MoPub] banner-unit hidden", paid);
         Assert.Contains("User is premium, not displaying interstitial", paid);
-        Assert.Contains("User is premium, not displaying banner", next);
-        Assert.DoesNotContain("[ad] banner-unit shown", next);
-        Assert.Contains("[ad] rewarded-unit shown", next);
+        Assert.Contains("User is premium, not displaying banner", afterPurchase);
+        Assert.DoesNotContain("[ad] banner-unit shown", afterPurchase);
+        Assert.Contains("[ad] rewarded-unit shown", afterPurchase);
     }
 }
