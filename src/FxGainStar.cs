@@ -78,9 +78,10 @@ public class FxGainStar : MonoBehaviour
 
         this.textPoint.transform.DOBlendableLocalMoveBy(new Vector3(0f, 50f, 0f), 0.5f);
 
-        // textPerfect is faded but its alpha is never reset, so it only shows if it is still
-        // opaque when this runs.
         textPerfect.text = text;
+        col = textPerfect.color;
+        col.a = 1f;
+        textPerfect.color = col;
 
         var seq = DOTween.Sequence();
         seq.AppendInterval(0.25f);

@@ -491,8 +491,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 				SkinTable table = GetTable(id);
 				if (table != null)
 				{
-					// Sets the UNLOCKEDSKIN_{id} flag, which IsUnlocked accepts only for type 0
-					// entries with a positive value.
+					// Sets the UNLOCKEDSKIN_{id} flag, which IsUnlocked accepts for hidden skins.
 					table.ConfirmUnlock();
 				}
 				break;

@@ -72,9 +72,9 @@ public class SkinTable
 
 	public bool IsUnlocked()
 	{
-		// The stored flag counts only for type 0 with a positive value; otherwise the game stat
-		// for the type must reach value.
-		if (type == 0 && value > 0 && unlockname.Length > 0 && PlayerPrefs.GetInt(string.Format(unlockname, key), 0) == 1)
+		// The stored flag counts only for type 0 or 9 (a hidden skin) with a positive value;
+		// otherwise the game stat for the type must reach value.
+		if ((type == 0 || type == 9) && value > 0 && unlockname.Length > 0 && PlayerPrefs.GetInt(string.Format(unlockname, key), 0) == 1)
 		{
 			return true;
 		}

@@ -27,8 +27,7 @@ public class UIChallengeFail : MonoBehaviour
     public GameObject reviveByLife;
 
     /// <summary>
-    /// Written by Show and ShowStageMode only; ShowRace reads whatever value the last of those
-    /// calls left here.
+    /// Set by each Show variant; ShowRace always clears it.
     /// </summary>
     private bool isAvailableRewardAds = true;
 
@@ -47,6 +46,8 @@ public class UIChallengeFail : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        panelStageMode.gameObject.SetActive(false);
+        textFail.gameObject.SetActive(true);
         
         // Revive is offered at most once per run and only while a rewarded video is ready;
         // otherwise the revive panel stays hidden and the countdown never starts.
@@ -58,6 +59,7 @@ public class UIChallengeFail : MonoBehaviour
         else
         {
             isAvailableRewardAds = true;
+            panelRevive.SetActive(true);
             ShowReviveLife();
         }
 
@@ -79,8 +81,8 @@ public class UIChallengeFail : MonoBehaviour
     public void ShowRace()
     {
         gameObject.SetActive(true);
-        // A race never offers revive, yet the countdown below still starts if isAvailableRewardAds
-        // stayed true from an earlier Show.
+        // A race never offers revive, so the countdown below does not start either.
+        isAvailableRewardAds = false;
         panelRevive.gameObject.SetActive(false);
         textRaceRank.gameObject.SetActive(true);
         textRaceRankTh.gameObject.SetActive(true);
@@ -143,6 +145,7 @@ public class UIChallengeFail : MonoBehaviour
         else
         {
             isAvailableRewardAds = true;
+            panelRevive.SetActive(true);
             ShowReviveLife();
         }
 
@@ -185,8 +188,8 @@ public class UIChallengeFail : MonoBehaviour
                         // is never changed here.
                         star++;
                         textStar.text = string.Format("{0}", star );
-                        // The faded star object is not destroyed.
                         movingStar.DOFade(0f, 0.1f);
+                        Destroy(movingStar.gameObject, 0.1f);
                     });
 
                 });

@@ -9,6 +9,7 @@ public class UINotice : MonoBehaviour
     public Text text;
 
     System.Action callback;
+    Sequence seq;
 
     /// <summary>
     /// After delay, slides the banner down from y 100, holds it for 1.5 s, then slides it back up
@@ -25,7 +26,9 @@ public class UINotice : MonoBehaviour
 
         panel.localPosition = new Vector3(0, 100, 0);
 
-        var seq = DOTween.Sequence();
+        // An earlier notice still running is stopped, so it cannot hide this one.
+        seq?.Kill();
+        seq = DOTween.Sequence();
 
         seq.AppendInterval(delay);
         seq.Append(panel.DOLocalMoveY(0f, 0.3f));

@@ -60,11 +60,11 @@ public class UIPopupChallengeStart : MsgBox
             
             if (mode != GameMode.WORD)
             {
-                MonoSingleton<UI>.Instance.challengeReady.Show(info.GetDesc());
+                MonoSingleton<UI>.Instance.challengeReady.Show(info?.GetDesc());
             }
             else
             {
-                MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(info.GetSubTitle(), info.GetDesc());
+                MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(info?.GetSubTitle(), info?.GetDesc());
             }
         });
     }
@@ -158,11 +158,11 @@ public class UIPopupChallengeStart : MsgBox
 
             if (mode != GameMode.WORD)
             {
-                MonoSingleton<UI>.Instance.challengeReady.Show(info.GetDesc());
+                MonoSingleton<UI>.Instance.challengeReady.Show(info?.GetDesc());
             }
             else
             {
-                MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(info.GetSubTitle(), info.GetDesc());
+                MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(info?.GetSubTitle(), info?.GetDesc());
             }
         });
     }

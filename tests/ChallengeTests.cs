@@ -90,6 +90,8 @@ public class ChallengeTests
     {
         string list = Launch.Run("call UIPopupChallengeStart.Show CLASSIC 2 2; screen; call UIPopupChallengeStart.OnYes; screen; " + Tap + "wait 0.5; screen", Played());
         string word = Launch.Run("call UIReady.OnChallenge; wait 0.5; tap stage4; screen; tap stage1; screen; tap stage3; screen", Played("LastChallengeStage=3"));
+        string noInfo = Launch.Run("call UIPopupChallengeStart.Show STAGEMODE 1 1; call UIPopupChallengeStart.OnYes; " +
+            "call UIPopupChallengeStart.ShowChallengeMap STAGEMODE 1 1; call UIPopupChallengeStart.OnYes; screen", Played());
 
         Assert.Contains("title: \"STAGE 2\"", list.Screen(0));
         Assert.Contains("msg: \"Get 4 points in 30 seconds\"", list.Screen(0));
@@ -104,6 +106,8 @@ public class ChallengeTests
         Assert.Contains("title: \"STAGE 3\"", word.Screen(2));
         Assert.Contains("wordSubTitle: \"RED\"", word.Screen(2));
         Assert.Contains("stepBtn", word.Screen(2));
+        Assert.DoesNotContain("[exception]", noInfo);
+        Assert.Contains("[challengeReady]", noInfo.Screen());
     }
 
     [Fact]

@@ -55,16 +55,18 @@ public class CollectionTests
     }
 
     [Fact]
-    public void TheDailyPopupRevealsTodaysHiddenSkinAndUnlockingItClearsItsBadge()
+    public void TheDailyPopupRevealsTodaysHiddenSkinAndTheDailyUnlockOpensItsSkinAndClearsItsBadge()
     {
         string output = Launch.Run("call SkinManager.HasNewUnlockSkin; call SkinManager.UnlockHiddenSkin 1; call SkinManager.HasNewUnlockSkin; " +
-            "call UIPopupDailyHiddenSkin.Show 2; wait 0.6; screen", false, new[] { "fxSpark(Clone)/Transform.parent" }, "--prefs", Launch.Prefs("PLAYDAYS=2"));
+            "call UIPopupDailyHiddenSkin.Show 2; wait 0.6; screen; call SkinManager.GetUnlockedCount; call SkinManager.UnlockHiddenSkin 3; call SkinManager.GetUnlockedCount",
+            false, new[] { "fxSpark(Clone)/Transform.parent" }, "--prefs", Launch.Prefs("PLAYDAYS=2"));
 
         Assert.Contains("HasNewUnlockSkin\n=> 2\n> call SkinManager.UnlockHiddenSkin 1\n> call SkinManager.HasNewUnlockSkin\n=> 1", output);
         Assert.Contains("Image: [Skin25.icon]", output.Screen());
         Assert.Contains("Image: [Skin26.icon]", output.Screen());
         Assert.DoesNotContain("Skin27.icon", output.Screen());
         Assert.Contains("[probe] fxSpark(Clone)/Transform.parent = Image", output);
+        Assert.Contains("GetUnlockedCount\n=> 4\n> call SkinManager.UnlockHiddenSkin 3\n> call SkinManager.GetUnlockedCount\n=> 5", output);
     }
 
     [Fact]

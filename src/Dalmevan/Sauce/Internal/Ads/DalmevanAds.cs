@@ -308,7 +308,7 @@ namespace Dalmevan.Sauce.Internal.Ads
 			{
 				DalmevanLog.Log(TAG, $"User is premium, not displaying interstitial");
 			}
-			else if (_interstitialAd == null)
+			else if (_interstitialAd == null && !toutiaoAd.IsFullScreenVideoLoaded())
 			{
 				DalmevanLog.Log(TAG, $"No registered interstitial ad unit.");
 			}
@@ -316,7 +316,7 @@ namespace Dalmevan.Sauce.Internal.Ads
 			{
 				DalmevanLog.Log(TAG, $"Interstitial ad display conditions not met.");
 			}
-			else if (_interstitialAd.IsLoaded())
+			else if (_interstitialAd != null && _interstitialAd.IsLoaded())
 			{
 				DalmevanLog.Log(TAG, $"Displaying an interstitial ad ...");
 				// The display conditions are told when the ad completes, so the delay between
@@ -332,14 +332,9 @@ namespace Dalmevan.Sauce.Internal.Ads
 			}
 			else if (toutiaoAd.IsFullScreenVideoLoaded())
 			{
-				_interstitialAd.OnComplete += _interstitialAdDisplayConditions.InterstitialDisplayed;
-				if (onComplete != null)
-				{
-					_interstitialAd.OnComplete += onComplete;
-					toutiaoAd.ShowFullScreenVideoAd(_interstitialAd.OnComplete);
-					return;
-				}
-				DalmevanLog.Log(TAG, $"Interstitial ad is not loaded yet.");
+				Action onFallbackComplete = _interstitialAdDisplayConditions.InterstitialDisplayed;
+				toutiaoAd.ShowFullScreenVideoAd(onFallbackComplete + onComplete);
+				return;
 			}
 			else
 			{
@@ -473,6 +468,7 @@ namespace Dalmevan.Sauce.Internal.Ads
 			{
 				_bannerAd.Destroy();
 				_bannerAd = null;
+				_bannerShown = false;
 			}
 
 			if (_interstitialAd != null)

@@ -5,8 +5,7 @@ namespace Dalmevan.Sauce.Internal.Ads
     internal abstract class InterstitialAd
     {
         /// <summary>
-        /// A plain field, not an event: DalmevanAds hands its value to the other ad network. Called once,
-        /// for the next show only.
+        /// Called once, for the next show only.
         /// </summary>
         public Action OnComplete;
 
