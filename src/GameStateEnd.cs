@@ -226,7 +226,7 @@ public class GameStateEnd : GameState
     /// </summary>
     void Revive()
     {
-        GameInfo.Instance.IncreaseGameStat("USEREVIVE", 1);
+        GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_USEREVIVE, 1);
 
         switch (GameLogic.gameMode)
         {

@@ -56,7 +56,7 @@ public class GameStateReady : GameState {
                     DalmevanSauce.OnGameStarted();
                     // Each started run is counted once, in either branch.
                     GameInfo.PlayCount++;
-                    GameInfo.Instance.IncreaseGameStat("PLAYGAMES", 1);
+                    GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_PLAYGAMES, 1);
 
                     GameLogic.Instance.SetOnEndReached();                    
 
@@ -88,7 +88,7 @@ public class GameStateReady : GameState {
 
             DalmevanSauce.OnGameStarted();
             GameInfo.PlayCount++;
-            GameInfo.Instance.IncreaseGameStat("PLAYGAMES", 1);
+            GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_PLAYGAMES, 1);
 
             GameLogic.Instance.SetOnEndReached();            
             

@@ -18,8 +18,8 @@ public class ReadyController : MonoBehaviour
 
 	private void Awake()
 	{
-		// A value of -1 keeps the screen from dimming or sleeping while the game runs.
-		Screen.sleepTimeout = -1;
+		// Keeps the screen from dimming or sleeping while the game runs.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Input.multiTouchEnabled = false;
 		Application.targetFrameRate = 60;
 	}

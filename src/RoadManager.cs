@@ -70,7 +70,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 		}
 	};
 
-	private const string NEW_UNLOCK_SKIN = "UNLOCKEDROAD_{0}";
+	private const string NEW_UNLOCK_ROAD = "UNLOCKEDROAD_{0}";
 
 	public RoadInfo[] roadList;
 
@@ -88,7 +88,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
 			// Assigned after Init, so the unlock keys only exist once Awake has finished.
-			item.Value.unlockname = "UNLOCKEDROAD_{0}";
+			item.Value.unlockname = NEW_UNLOCK_ROAD;
 		}
 	}
 
@@ -160,7 +160,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 		int num = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDROAD_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_ROAD))
 			{
 				num++;
 			}
@@ -172,9 +172,9 @@ public class RoadManager : MonoSingleton<RoadManager>
 	{
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDROAD_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_ROAD))
 			{
-				item.Value.ConfirmUnlock("UNLOCKEDROAD_{0}");
+				item.Value.ConfirmUnlock(NEW_UNLOCK_ROAD);
 			}
 		}
 	}
@@ -186,7 +186,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 	{
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDROAD_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_ROAD))
 			{
 				return item.Value.key;
 			}

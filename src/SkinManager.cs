@@ -337,7 +337,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 		MonoSingleton<ObjectManager>.Instance.Init();
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			item.Value.unlockname = "UNLOCKEDSKIN_{0}";
+			item.Value.unlockname = NEW_UNLOCK_SKIN;
 			// This cohort makes every listed skin free with type 0 and value 0; IsNewUnlocked then
 			// never reports them, since value is 0.
 			if (DalmevanSauce.GetPlayerCohort() == "NEW_SKINS(V3.7)")
@@ -447,7 +447,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 		int num = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDSKIN_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_SKIN))
 			{
 				num++;
 			}
@@ -459,9 +459,9 @@ public class SkinManager : MonoSingleton<SkinManager>
 	{
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDSKIN_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_SKIN))
 			{
-				item.Value.ConfirmUnlock("UNLOCKEDSKIN_{0}");
+				item.Value.ConfirmUnlock(NEW_UNLOCK_SKIN);
 			}
 		}
 	}
@@ -470,7 +470,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 	{
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
-			if (item.Value.IsNewUnlocked("UNLOCKEDSKIN_{0}"))
+			if (item.Value.IsNewUnlocked(NEW_UNLOCK_SKIN))
 			{
 				return item.Value.key;
 			}

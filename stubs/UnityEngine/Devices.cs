@@ -54,6 +54,11 @@ namespace UnityEngine
         public static int height { get { return 1136; } }
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class Input
     {
         public static bool multiTouchEnabled = true;
