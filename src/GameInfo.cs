@@ -315,7 +315,7 @@ public class GameInfo : MonoSingleton<GameInfo>
         else
         {
             // From 300 up, buckets are 100 wide by integer division: 345 gives POINT_00300_00400.
-            start = (int)(point / 100) * 100;
+            start = point / 100 * 100;
             end = start + 100;
         }
         LogEvent(string.Format("POINT_{0:D5}_{1:D5}", start, end));

@@ -215,8 +215,6 @@ public class GameLogic : MonoSingleton<GameLogic>
         var stageButton = MonoSingleton<UI>.Instance.challengeMap.GetCurrentStageButton();
         var mode = stageButton.mode;
         var id = stageButton.stageNumber;
-        // info is not used here; only StartMission and the saved last stage matter.
-        var info = MonoSingleton<GameLogic>.Instance.GetInfo(mode, id);
         MonoSingleton<GameLogic>.Instance.StartMission(mode, id);
         MonoSingleton<StageManager>.Instance.challengeLastStage = MonoSingleton<GameInfo>.Instance.LastChallengeStage;
     }

@@ -35,7 +35,7 @@ public class ReadyController : MonoBehaviour
 		// everyone else gets a 0.1 second fade.
 		if (DalmevanSauce.GetPlayerCohort() == "ADD_NEW_LOADING_SCREEN")
 		{
-			newLoadingScreen.SetActive(value: true);
+			newLoadingScreen.SetActive(true);
 			DOTween.Sequence().AppendInterval(4f).AppendCallback(delegate
 			{
 				LoadMaps();
@@ -43,7 +43,7 @@ public class ReadyController : MonoBehaviour
 		}
 		else
 		{
-			fade.SetActive(value: true);
+			fade.SetActive(true);
 			DOTween.Sequence().AppendInterval(0.1f).AppendCallback(delegate
 			{
 				LoadMaps();

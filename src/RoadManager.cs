@@ -80,7 +80,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 
 	private void Awake()
 	{
-		Object.DontDestroyOnLoad(base.gameObject);
+		Object.DontDestroyOnLoad(gameObject);
 		// Defaults to road 1; a stored id larger than roadList.Length would make Init index out of
 		// range.
 		roadId = PlayerPrefs.GetInt("ROADID", 1);
@@ -197,7 +197,7 @@ public class RoadManager : MonoSingleton<RoadManager>
 	public void SetNextRoad()
 	{
 		// Cycles 1..table.Count, e.g. with 15 roads: 15 becomes 1 and 3 becomes 4.
-		roadId = (roadId + 1 - 1) % table.Count + 1;
+		roadId = roadId % table.Count + 1;
 		Init();
 		PlayerPrefs.SetInt("ROADID", roadId);
 	}

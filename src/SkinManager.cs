@@ -331,7 +331,7 @@ public class SkinManager : MonoSingleton<SkinManager>
 	/// </summary>
 	private void Start()
 	{
-		Object.DontDestroyOnLoad(base.gameObject);
+		Object.DontDestroyOnLoad(gameObject);
 		skinId = PlayerPrefs.GetInt("SKINID", 1);
 		Init();
 		MonoSingleton<ObjectManager>.Instance.Init();
@@ -375,12 +375,12 @@ public class SkinManager : MonoSingleton<SkinManager>
 	{
 		// Only one skin instance is kept; the previous clone is destroyed before the new one is
 		// created under this object.
-		if ((bool)curSkinInfo)
+		if (curSkinInfo)
 		{
 			Object.Destroy(curSkinInfo.gameObject);
 		}
 		// Ids are 1-based, so skin id 1 clones skinList[0].
-		curSkinInfo = Object.Instantiate(skinList[skinId - 1], base.transform);
+		curSkinInfo = Object.Instantiate(skinList[skinId - 1], transform);
 	}
 
 	public void SetSkin(int id)

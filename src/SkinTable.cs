@@ -62,7 +62,7 @@ public class SkinTable
 	{
 		// A value of 0 gives infinity or NaN; a value above 0 is capped at 1, e.g. 150 of 100
 		// points gives 1.
-		float num = (float)MonoSingleton<GameInfo>.Instance.GetAchieveGameStat(type) / (float)value;
+		float num = (float)MonoSingleton<GameInfo>.Instance.GetAchieveGameStat(type) / value;
 		if (num > 1f)
 		{
 			num = 1f;

@@ -54,7 +54,7 @@ public class SoundFx : MonoSingleton<SoundFx>
 		string tag = Player.Instance.sphere.tag;
 		// ballLevel climbs with each hit and is clamped to the last clip, e.g. with 3 clips the
 		// fifth hit plays array[2].
-		AudioSource[] array = ((tag == null) ? ballGreen : ((tag == "Red") ? ballRed : ((!(tag == "Yellow")) ? ballGreen : ballYellow)));
+		AudioSource[] array = ((tag == null) ? ballGreen : ((tag == "Red") ? ballRed : ((tag == "Yellow") ? ballYellow : ballGreen)));
 		int num = ballLevel;
 		if (array.Length <= num)
 		{

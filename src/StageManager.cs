@@ -276,7 +276,7 @@ public class StageManager : MonoSingleton<StageManager> {
 	void GenerateMapEndless(SplineComputer prefab){
 		SplineComputer map = null;
 		if(testMode){
-			map = Instantiate(prefab) as SplineComputer;
+			map = Instantiate(prefab);
 		}else{
 			map = prefab;
 		}
@@ -346,7 +346,7 @@ public class StageManager : MonoSingleton<StageManager> {
 	void GenerateMapEndlessTransitionJump(SplineComputer prefab){
 		SplineComputer map = null;
 		if(testMode){
-			map = Instantiate(prefab) as SplineComputer;
+			map = Instantiate(prefab);
 		}else{
 			map = prefab;
 		}
@@ -419,7 +419,7 @@ public class StageManager : MonoSingleton<StageManager> {
 	/// counters.
 	/// </summary>
 	public void GenerateChallengeMap(Dreamteck.Splines.SplineComputer prefab){
-		SplineComputer map = Instantiate(prefab) as SplineComputer;
+		SplineComputer map = Instantiate(prefab);
 		map.gameObject.SetActive(true);
 		dcUtil.Log(lastGenerateMap.name);
 
@@ -474,7 +474,7 @@ public class StageManager : MonoSingleton<StageManager> {
 			}
 			var prefab = challengeMapList[0];
 			challengeMapList.RemoveAt(0);
-			map = Instantiate(prefab) as SplineComputer;
+			map = Instantiate(prefab);
 			map.gameObject.SetActive(true);
 			dcUtil.Log(lastGenerateMap.name);
 
@@ -564,7 +564,7 @@ public class StageManager : MonoSingleton<StageManager> {
 			}
 			var prefab = challengeMapList[0];
 			challengeMapList.RemoveAt(0);
-			map = Instantiate(prefab) as SplineComputer;
+			map = Instantiate(prefab);
 
 			map.gameObject.SetActive(true);
 			dcUtil.Log(lastGenerateMap.name);
@@ -638,7 +638,7 @@ public class StageManager : MonoSingleton<StageManager> {
 	/// </summary>
 	public void GenerateStageEndImmediately( SplineComputer prefab){
 		dcUtil.Log(string.Format("GenerateMapImmediately"));
-		SplineComputer map = Instantiate(prefab) as SplineComputer;
+		SplineComputer map = Instantiate(prefab);
 		map.gameObject.SetActive(true);
 		dcUtil.Log(lastGenerateMap.name);
 

@@ -169,7 +169,7 @@ public class UIChallengeMap : MonoBehaviour
                 if(MonoSingleton<StageManager>.Instance.bChallengeClear)
                 {
                     // lastClearStage must be set whenever bChallengeClear is true.
-                    usedClearFx = (GameObject)GameObject.Instantiate(clearFx, lastClearStage.transform.parent);
+                    usedClearFx = Instantiate(clearFx, lastClearStage.transform.parent);
                     if(usedClearFx != null)
                     {
                         usedClearFx.SetActive(true);

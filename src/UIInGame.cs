@@ -317,7 +317,7 @@ public class UIInGame : MonoBehaviour
 
     public void ShowMiss()
     {
-        var fx = Instantiate(fxMiss);
+        Instantiate(fxMiss);
     }
     
     public void ShowTrack()
