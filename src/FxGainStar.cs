@@ -19,11 +19,11 @@ public class FxGainStar : MonoBehaviour
 
         // The text lives in screen space, so the world position is projected through the main
         // camera; a null Camera.main would throw here.
-        Vector3 impPos = Camera.main.WorldToScreenPoint(worldPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
         // Clearing the local position first drops any offset left over from a reused instance
         // before the absolute position is set.
         this.textPoint.transform.localPosition = Vector3.zero;
-        this.textPoint.transform.position = impPos + new Vector3(0f, 50f, 0f);
+        this.textPoint.transform.position = screenPos + new Vector3(0f, 50f, 0f);
         var col = this.textPoint.color;
         col.a = 1f;
         this.textPoint.color = col;
@@ -67,9 +67,9 @@ public class FxGainStar : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        Vector3 impPos = Camera.main.WorldToScreenPoint(worldPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
         this.textPoint.transform.localPosition = Vector3.zero;
-        this.textPoint.transform.position = impPos + new Vector3(0f, 50f, 0f);
+        this.textPoint.transform.position = screenPos + new Vector3(0f, 50f, 0f);
         var col = this.textPoint.color;
         col.a = 1f;
         this.textPoint.color = col;
@@ -108,11 +108,11 @@ public class FxGainStar : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        Vector3 impPos = Camera.main.WorldToScreenPoint(worldPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
         this.textPoint.transform.localPosition = Vector3.zero;
         // This overload raises the text 100 px above the projected point instead of 50, so it
         // clears a point label shown at the same spot.
-        this.textPoint.transform.position = impPos + new Vector3(0f, 100f, 0f);
+        this.textPoint.transform.position = screenPos + new Vector3(0f, 100f, 0f);
         var col = this.textPoint.color;
         col.a = 1f;
         this.textPoint.color = col;
@@ -146,12 +146,12 @@ public class FxGainStar : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        Vector3 impPos = Camera.main.WorldToScreenPoint(worldPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
         this.textPoint.transform.localPosition = Vector3.zero;
         // Scale is set to half here and not reset, so a reused instance keeps the smaller size in
         // later calls.
         this.textPoint.transform.localScale = Vector3.one * 0.5f;
-        this.textPoint.transform.position = impPos + new Vector3(0f, 150f, 0f);
+        this.textPoint.transform.position = screenPos + new Vector3(0f, 150f, 0f);
         var col = this.textPoint.color;
         col.a = 1f;
         this.textPoint.color = col;
@@ -187,9 +187,9 @@ public class FxGainStar : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        Vector3 impPos = Camera.main.WorldToScreenPoint(worldPos);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
         this.textPoint.transform.localPosition = Vector3.zero;
-        this.textPoint.transform.position = impPos + new Vector3(0f, 50f, 0f);
+        this.textPoint.transform.position = screenPos + new Vector3(0f, 50f, 0f);
         // Starting at zero scale lets the first tween pop the letter up from nothing to 1.1 and
         // then settle to 1.
         this.textPoint.transform.localScale = Vector3.zero;

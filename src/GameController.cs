@@ -129,13 +129,12 @@ public class GameController : MonoSingleton<GameController>
             UnityEngine.EventSystems.EventSystem eventSystem = evtSysObj.GetComponent<UnityEngine.EventSystems.EventSystem>();
             if (eventSystem != null)
             {
-                // This is centimetres per inch, not a screen size. 0.4 cm at 320 dpi gives 0.4 *
-                // 320 / 2.54, about 50 px, so the drag threshold stays the same physical distance
-                // on any screen density.
-                float physicalScreenSize = 2.54f; // inch
+                // 0.4 cm at 320 dpi gives 0.4 * 320 / 2.54, about 50 px, so the drag threshold
+                // stays the same physical distance on any screen density.
+                float centimetersPerInch = 2.54f;
 
                 float dragthreshold = 0.4f; // cm
-                eventSystem.pixelDragThreshold = (int)(dragthreshold * Screen.dpi / physicalScreenSize); // pixcel
+                eventSystem.pixelDragThreshold = (int)(dragthreshold * Screen.dpi / centimetersPerInch); // pixcel
             }
         }
     }

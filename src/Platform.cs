@@ -24,10 +24,10 @@ public class Platform : MonoBehaviour
 
 		// Only the main player scores, vibrates and plays sound; other players still jump and
 		// change colour.
-		bool b = player == Player.Instance;
+		bool isMainPlayer = player == Player.Instance;
 
 		if (Player.Instance.scoreType == Player.ScoreType.JUMP &&
-			b)
+			isMainPlayer)
 		{
 			int eval = Player.Instance.BallScore;
 			MonoSingleton<GameInfo>.Instance.IncreaseScore(eval);
@@ -40,7 +40,7 @@ public class Platform : MonoBehaviour
 		player.ChangeColor(tag);
 		player.ShowGainBallFx();
 
-		if (b)
+		if (isMainPlayer)
 		{
 			dcUtil.Vibrate(VibrateLevel.Medium);
 			MonoSingleton<SoundFx>.Instance.PlayJump();

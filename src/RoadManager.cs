@@ -141,15 +141,15 @@ public class RoadManager : MonoSingleton<RoadManager>
 
 	public int GetUnlockedCount()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
 			if (item.Value.IsUnlocked())
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -157,15 +157,15 @@ public class RoadManager : MonoSingleton<RoadManager>
 	/// </summary>
 	public int HasNewUnlockSkin()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
 			if (item.Value.IsNewUnlocked(NEW_UNLOCK_ROAD))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void ConfirmNewUnlockSkin()

@@ -431,28 +431,28 @@ public class SkinManager : MonoSingleton<SkinManager>
 
 	public int GetUnlockedCount()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
 			if (item.Value.IsUnlocked())
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int HasNewUnlockSkin()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<int, SkinTable> item in table)
 		{
 			if (item.Value.IsNewUnlocked(NEW_UNLOCK_SKIN))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void ConfirmNewUnlockSkin()

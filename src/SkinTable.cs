@@ -62,12 +62,12 @@ public class SkinTable
 	{
 		// A value of 0 gives infinity or NaN; a value above 0 is capped at 1, e.g. 150 of 100
 		// points gives 1.
-		float num = (float)MonoSingleton<GameInfo>.Instance.GetAchieveGameStat(type) / value;
-		if (num > 1f)
+		float rate = (float)MonoSingleton<GameInfo>.Instance.GetAchieveGameStat(type) / value;
+		if (rate > 1f)
 		{
-			num = 1f;
+			rate = 1f;
 		}
-		return num;
+		return rate;
 	}
 
 	public bool IsUnlocked()

@@ -53,14 +53,14 @@ public class SoundFx : MonoSingleton<SoundFx>
 	{
 		string tag = Player.Instance.sphere.tag;
 		// ballLevel climbs with each hit and is clamped to the last clip, e.g. with 3 clips the
-		// fifth hit plays array[2].
-		AudioSource[] array = ((tag == null) ? ballGreen : ((tag == "Red") ? ballRed : ((tag == "Yellow") ? ballYellow : ballGreen)));
-		int num = ballLevel;
-		if (array.Length <= num)
+		// fifth hit plays clips[2].
+		AudioSource[] clips = ((tag == null) ? ballGreen : ((tag == "Red") ? ballRed : ((tag == "Yellow") ? ballYellow : ballGreen)));
+		int index = ballLevel;
+		if (clips.Length <= index)
 		{
-			num = array.Length - 1;
+			index = clips.Length - 1;
 		}
-		dcUtil.PlaySound(array[num]);
+		dcUtil.PlaySound(clips[index]);
 		ballLevel++;
 	}
 

@@ -846,9 +846,9 @@ public class StageManager : MonoSingleton<StageManager> {
 		// The passed segment stays visible for one second before it goes back to the pool.
 		yield return new WaitForSeconds(1.0f);
 
-		var Map = map.GetComponent<Map>();
-		if(Map != null){
-			Map.ReleaseTemp();
+		var currentMap = map.GetComponent<Map>();
+		if(currentMap != null){
+			currentMap.ReleaseTemp();
 		}
 		
 		map.gameObject.SetActive (false);

@@ -137,16 +137,16 @@ public class UIChallengeMap : MonoBehaviour
                 // Offset of the target from the viewport's middle, measured against content height
                 // minus viewport height to get a 0..1 position, clamped because stages near the
                 // ends cannot be centered.
-                float temp = scrollTargetStage.transform.localPosition.y + scrollRect.viewport.rect.height * 0.5f - scrollRect.viewport.rect.height;
+                float targetOffset = scrollTargetStage.transform.localPosition.y + scrollRect.viewport.rect.height * 0.5f - scrollRect.viewport.rect.height;
                 float contentHeight = scrollRect.content.rect.height - scrollRect.viewport.rect.height;
-                float perc = (contentHeight + temp) / contentHeight;
+                float perc = (contentHeight + targetOffset) / contentHeight;
                 
                 if(perc < 0)
                     perc = 0.0f;
                 else if(perc > 1)
                     perc = 1.0f;
 
-                dcUtil.Log(temp.ToString());
+                dcUtil.Log(targetOffset.ToString());
                 dcUtil.Log(contentHeight.ToString());
                 dcUtil.Log(perc.ToString());
                 scrollRect.enabled = true;
