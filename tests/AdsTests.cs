@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Job 29: ads through DalmevanSauce and the publisher SDK's DalmevanAds.
+/// Ads through DalmevanSauce and the publisher SDK's DalmevanAds.
 /// </summary>
 public class AdsTests
 {

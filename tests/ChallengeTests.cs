@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 11 to 18: the challenge map, starting a stage, and each challenge mode played to a clear
+/// The challenge map, starting a stage, and each challenge mode played to a clear
 /// and to a failure.
 /// </summary>
 public class ChallengeTests

@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 19 to 28: skins, roads, city colour, popups, HUD effects, sounds, stats, analytics and the
+/// Skins, roads, city colour, popups, HUD effects, sounds, stats, analytics and the
 /// leaderboard.
 /// </summary>
 public class CollectionTests

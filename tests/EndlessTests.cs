@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 to 10: an endless run from the ready screen to its end.
+/// An endless run from the ready screen to its end.
 /// </summary>
 public class EndlessTests
 {

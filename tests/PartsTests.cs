@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// Jobs 30 to 35: the parts that are used on their own, dropped on an object with `add`, and the
+/// The parts that are used on their own, dropped on an object with `add`, and the
 /// track builder.
 /// </summary>
 public class PartsTests
